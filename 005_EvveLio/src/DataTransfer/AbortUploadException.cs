@@ -1,0 +1,13 @@
+using System;
+
+namespace EvveLio.DataTransfer
+{
+    public class AbortUploadException : Exception
+    {
+   
+
+        public AbortUploadException()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvveLio.Request.RequestObjects
+{
+    /// <summary>
+    /// Empty, because only the envelope error matters.
+    /// </summary>
+    public class SetBackupStateResponse
+    {
+    }
+}

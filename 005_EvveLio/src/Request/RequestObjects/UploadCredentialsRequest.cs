@@ -1,0 +1,9 @@
+namespace EvveLio.Request.RequestObjects
+{
+    public class UploadCredentialsRequest : RequestParams<UploadCredentialsResponse>
+    {
+        internal override string endPoint { get { return "upload/credentials"; } }
+        
+
+    }
+}
