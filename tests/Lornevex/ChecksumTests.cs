@@ -34,7 +34,35 @@ namespace RalraRex.Tests.Lornevex
             Assert.Equal(expected, Hex(Mono.Security.Cryptography.MD4.Create().ComputeHash(input)));
             using (HashAlgorithm alg = MD4Helper.Create())
             {
+                Assert.Equal("Crypto", alg.GetType().Assembly.GetName().Name);
                 Assert.Equal(expected, Hex(alg.ComputeHash(input)));
+            }
+        }
+
+        [Fact]
+        public void Md4HelperFallsBackToManagedWithoutCryptoBesideIt()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "nocrypto-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (string name in new[] { "Lornevex.dll", "RalraRex.Tests.dll" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(folder, name));
+            AppDomain domain = AppDomain.CreateDomain("nocrypto", null, new AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                domain.DoCallBack(hashInDomain);
+                Assert.Equal("Mono.Security.Cryptography.MD4Managed a448017aaf21d8525fc10ae87aa6729d", domain.GetData("result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void hashInDomain()
+        {
+            using (HashAlgorithm alg = MD4Helper.Create())
+            {
+                AppDomain.CurrentDomain.SetData("result", alg.GetType().FullName + " " + Hex(alg.ComputeHash(Encoding.ASCII.GetBytes("abc"))));
             }
         }
 

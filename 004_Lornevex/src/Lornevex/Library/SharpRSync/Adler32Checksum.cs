@@ -25,7 +25,7 @@ namespace Lornevex.Library.SharpRSync {
             if (loaded) {
                 // Any exception from the native call drops through to the managed code below.
                 try {
-                    return Crypto.Adler32.Calculate(data, offset, count);
+                    return ((Func<uint>)(() => Crypto.Adler32.Calculate(data, offset, count)))();
                 } catch (Exception) {
                 }
             }
@@ -71,7 +71,7 @@ namespace Lornevex.Library.SharpRSync {
         public static uint Roll(byte out_byte, byte in_byte, uint checksum, long bytecount) {
             if (loaded) {
                 try {
-                    return Crypto.Adler32.Roll(out_byte, in_byte, checksum, bytecount);
+                    return ((Func<uint>)(() => Crypto.Adler32.Roll(out_byte, in_byte, checksum, bytecount)))();
                 } catch (Exception) {
                     // Ignore any errors from patched libraries like Crypto
                     // and just fall back to managed implementation

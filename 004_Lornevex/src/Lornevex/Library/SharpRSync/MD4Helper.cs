@@ -19,7 +19,7 @@ namespace Lornevex.Library.SharpRSync
             {
                 // If constructing the native hasher throws, the managed MD4 is used instead, so
                 // callers always get a working hasher.
-                return new MD4HashAlgorithm();
+                return ((Func<HashAlgorithm>)(() => new MD4HashAlgorithm()))();
             }
             catch (Exception)
             {
