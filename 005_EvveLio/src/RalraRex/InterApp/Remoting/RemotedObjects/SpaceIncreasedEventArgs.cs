@@ -1,0 +1,9 @@
+using System;
+
+namespace RalraRex.InterApp.Remoting.RemotedObjects
+{
+    [Serializable]
+    public class SpaceIncreasedEventArgs : EventArgs
+    {
+    }
+}
