@@ -4,6 +4,7 @@
 // serves them all. Command line:
 //   StorageServer.exe [--prefix http://+:80/]... [--data DIR] [--trial-days 14] [--trial-files 5000]
 //                     [--trial-space BYTES] [--public-url URL] [--log-bucket logBucket] [--token-ttl SECONDS]
+//                     [--latest-version V]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +18,7 @@ namespace StorageServer
     public class Options
     {
         public List<string> prefixes = new List<string>();
-        public string dataDir, publicUrl, logBucket = "logBucket";
+        public string dataDir, publicUrl, logBucket = "logBucket", latestVersion = "0.0.0.0";
         public int trialDays = 14;
         public long trialFiles = 5000, trialSpace = 5L * 1024 * 1024 * 1024, tokenTtl;
         public bool quiet;
@@ -47,6 +48,7 @@ namespace StorageServer
                         case "--log-bucket": o.logBucket = next(); break;
                         case "--token-ttl": o.tokenTtl = long.Parse(next()); break;
                         case "--quiet": o.quiet = true; break;
+                        case "--latest-version": o.latestVersion = next(); break;
                         default: throw new ArgumentException("unknown argument " + args[i]);
                     }
                 }
@@ -54,7 +56,7 @@ namespace StorageServer
             catch (Exception e)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: StorageServer.exe [--prefix http://+:80/]... [--data DIR] [--trial-days N] [--trial-files N] [--trial-space BYTES] [--public-url URL] [--log-bucket NAME] [--token-ttl SECONDS] [--quiet]");
+                Console.Error.WriteLine("usage: StorageServer.exe [--prefix http://+:80/]... [--data DIR] [--trial-days N] [--trial-files N] [--trial-space BYTES] [--public-url URL] [--log-bucket NAME] [--token-ttl SECONDS] [--latest-version V] [--quiet]");
                 return 2;
             }
             if (o.prefixes.Count == 0)
@@ -142,6 +144,8 @@ namespace StorageServer
                     handleDownload(ctx);
                 else if (path.StartsWith("/push/"))
                     handlePush(ctx);
+                else if (path.StartsWith("/tools/"))
+                    handleTools(ctx);
                 else if (path.StartsWith("/" + _o.logBucket + "/"))
                     handleS3(ctx);
                 else
