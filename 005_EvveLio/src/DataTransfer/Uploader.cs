@@ -159,7 +159,7 @@ namespace EvveLio.DataTransfer
                 webRequest.Headers[HttpRequestHeader.AcceptEncoding] = "gzip, deflate, compress";
 
                 // pass through the stream. we dont need it, but we need to commit the request.
-                using (HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse()) { }
+                using (HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse()) { if ((int)response.StatusCode == 308) throw new WebException("", null, WebExceptionStatus.ProtocolError, response); }
                 // THis indicates that the file already got there and was processed
 
                 return -1;

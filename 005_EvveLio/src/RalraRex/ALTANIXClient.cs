@@ -41,8 +41,8 @@ namespace RalraRex
             : this(SystemInfo.getResourceDir(), dataset, true)
         { }
 
-        public ALTANIXClient(string workingDirectory, DataSet dataset, bool useRRS)
-            : base("", "pelsarex_dotnet", workingDirectory, dataset, useRRS, getCachedRootResourceId(dataset), Website.getProtocolString())
+        public ALTANIXClient(string workingDirectory, DataSet dataset, bool keepAlive)
+            : base("", "pelsarex_dotnet", workingDirectory, dataset, keepAlive, getCachedRootResourceId(dataset), Website.getProtocolString())
         {
             getCachedCredentials();
 
@@ -165,6 +165,8 @@ namespace RalraRex
 
             userId = response.user_id;
             accessToken = response.token;
+            Settings.SetValue(Settings.SettingKey.ComputerSourceID, deviceId = response.device_id);
+            Settings.SetValue(Settings.SettingKey.UserID, userId.ToString());
 
             username = emailAddress;
             _password = passwordHash;

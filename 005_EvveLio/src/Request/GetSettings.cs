@@ -17,5 +17,6 @@ namespace EvveLio.Request
   public class SettingTest
   {
     public string username { get; set; }
+    public string device_channel { get; set; }
   }
 }

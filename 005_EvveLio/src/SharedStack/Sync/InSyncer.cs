@@ -206,7 +206,7 @@ namespace SharedStack.Sync
                         // different from the local MD5.
                         if (RalraRex.DatabaseV2.StandardQueries.countOnly(
                             RalraRex.DatabaseV2.QF.select("file_journal", "*",
-                            "resourceId='" + RalraRex.Database.DBUtils.sqliteEscapeString(file.resource_id ?? "") + "' AND hash!=" + localMd5, "")
+                            "resourceId='" + RalraRex.Database.DBUtils.sqliteEscapeString(file.resource_id ?? "") + "' AND hash!='" + localMd5 + "'", "")
                         , RalraRex.DatabaseV2.DB.file_cache) == 0)
                         {//mismatch
 

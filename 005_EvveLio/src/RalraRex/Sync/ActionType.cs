@@ -1,0 +1,4 @@
+namespace RalraRex.Sync
+{
+    public enum ActionType { MAKE_DIR, DELETE, RENAME }
+}
