@@ -136,9 +136,9 @@ namespace RalraRex
             catch (Exception e)
             {
             }
-            _backup.stopBackup();
-            _downQueueProcessor.abort();
-            _upQueueProcessor.abort();
+            _backup?.stopBackup();
+            _downQueueProcessor?.abort();
+            _upQueueProcessor?.abort();
             
             
             try
@@ -174,7 +174,7 @@ namespace RalraRex
             if(!System.IO.Directory.Exists(updatePath))
                 return;
 
-            string updater = string.Format("\"{0}\\{1}\"", updatePath, "Updater.exe");
+            string updater = string.Format("{0}\\{1}", updatePath, "Updater.exe");
 
             Logger.logMessage("Starting software update...", Logger.LogFile.service);
             

@@ -1,0 +1,8 @@
+// Namespaces RalraRexService.cs imports that hold nothing it uses.
+namespace RalraRex.RemoteData.Versioning
+{
+}
+
+namespace RalraRex.ResourceRecovery.API.Client
+{
+}
