@@ -114,7 +114,8 @@ namespace RalraRex.Sync
 
         /// <summary>
         /// A folder that appears may already hold files and folders (moved in whole), which no
-        /// event of their own announces.
+        /// event of their own announces; and the watch on it starts a moment later, so it is
+        /// looked through again a second later.
         /// </summary>
         private void queueNew(string path)
         {
@@ -124,12 +125,25 @@ namespace RalraRex.Sync
             }
             else if (Directory.Exists(path))
             {
-                if (String.IsNullOrEmpty(_fileManagement.getResourceIdByPath(path)))
-                    _queueMarshall.addOutgoingAction(ResourceType.folder, ActionType.MAKE_DIR, path, "", "");
-                foreach (string f in Directory.GetFiles(path))
+                queueTree(path);
+                System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => queueTree(path));
+            }
+        }
+
+        private void queueTree(string folder)
+        {
+            try
+            {
+                if (String.IsNullOrEmpty(_fileManagement.getResourceIdByPath(folder)))
+                    _queueMarshall.addOutgoingAction(ResourceType.folder, ActionType.MAKE_DIR, folder, "", "");
+                foreach (string f in Directory.GetFiles(folder))
                     _queueMarshall.addToUploadQueue(f);
-                foreach (string d in Directory.GetDirectories(path))
-                    queueNew(d);
+                foreach (string d in Directory.GetDirectories(folder))
+                    queueTree(d);
+            }
+            catch (Exception ex)
+            {
+                Logger.logException(ex, Logger.LogFile.sync);
             }
         }
     }

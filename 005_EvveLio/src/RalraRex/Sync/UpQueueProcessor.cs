@@ -13,8 +13,8 @@ namespace RalraRex.Sync
     /// Sends the sync folder's local changes to the server on a background thread: folders to
     /// make and rename first, then the upload queue (new files stored, changed ones given a new
     /// version, unchanged ones dropped, a file that only moved to a new name renamed), then the
-    /// deletions. Each result is recorded in the journal. An item whose call fails stays queued
-    /// and is tried again on a later pass.
+    /// deletions. Each result is recorded in the journal. An item the server could not be asked
+    /// about stays queued for a later pass; one it refused is logged and dropped.
     /// </summary>
     public class UpQueueProcessor
     {
@@ -201,7 +201,7 @@ namespace RalraRex.Sync
                     FileRenameResponseItem r = first(_client.renameFiles(new List<FileRenameRequestItem> { new FileRenameRequestItem(item.resourceId, toName) }));
                     result = r.operation_result; error = r.error;
                 }
-                if (done(result, error, "rename " + from + " to " + to))
+                if (done(result, error, "rename " + from + " to " + to, false))
                 {
                     _fileManagement.moveEntry(from, to);
                     Logger.logMessage("renamed " + from + " to " + to + " on the server", Logger.LogFile.sync);
@@ -234,7 +234,7 @@ namespace RalraRex.Sync
                 string newParent, newName;
                 FileManagement.split(candidate, out newParent, out newName);
                 FileRenameResponseItem result = first(_client.renameFiles(new List<FileRenameRequestItem> { new FileRenameRequestItem(row.resourceId, newName) }));
-                if (!done(result.operation_result, result.error, "rename " + syncPath + " to " + candidate)) { return false; }
+                if (!done(result.operation_result, result.error, "rename " + syncPath + " to " + candidate, false)) { return false; }
                 _fileManagement.moveEntry(syncPath, candidate);
                 Logger.logMessage("renamed " + syncPath + " to " + candidate + " on the server", Logger.LogFile.sync);
                 return true;
@@ -298,7 +298,7 @@ namespace RalraRex.Sync
             {
                 if (File.Exists(_fileManagement.syncPathToFileSystemPath(old.path))) { continue; }
                 FileRenameResponseItem result = first(_client.renameFiles(new List<FileRenameRequestItem> { new FileRenameRequestItem(old.resourceId, name) }));
-                if (!done(result.operation_result, result.error, "rename " + old.path + " to " + syncPath)) { return false; }
+                if (!done(result.operation_result, result.error, "rename " + old.path + " to " + syncPath, false)) { return false; }
                 _fileManagement.moveEntry(old.path, syncPath);
                 Logger.logMessage("renamed " + old.path + " to " + syncPath + " on the server", Logger.LogFile.sync);
                 return true;
@@ -353,18 +353,19 @@ namespace RalraRex.Sync
         }
 
         /// <summary>The one result of a one-item call; none leaves the item queued.</summary>
-        internal static T first<T>(List<T> results)
+        private static T first<T>(List<T> results)
         {
             if (results.Count == 0) { throw new IOException("the server sent no result"); }
             return results[0];
         }
 
         /// <summary>
-        /// success and exists both leave the server as wanted; anything else is logged.
+        /// success leaves the server as wanted, and so does exists unless it names a clash (a
+        /// rename to a name taken); anything else is logged.
         /// </summary>
-        internal static bool done(OperationResult result, EvveLio.Request.Error error, string what)
+        private static bool done(OperationResult result, EvveLio.Request.Error error, string what, bool existsIsDone = true)
         {
-            if (result == OperationResult.success || result == OperationResult.exists) { return true; }
+            if (result == OperationResult.success || (existsIsDone && result == OperationResult.exists)) { return true; }
             Logger.logMessage(what + ": " + result + (error != null ? " " + error.code + " " + error.message : ""), Logger.LogFile.sync);
             return false;
         }

@@ -15,17 +15,16 @@ namespace RalraRex.RemoteData.FileManagement
     /// </summary>
     public class FileManagement : IDisposable
     {
-        public const string SYNC_FOLDER_TOKEN = "{syncfolder}";
+        internal const string SYNC_FOLDER_TOKEN = "{syncfolder}";
 
-        private DataSet _dataset;
         private string _syncPath;
 
         /// <summary>
-        /// The sync folder is read once here, as the Indexer reads it.
+        /// The sync folder is read once here, as the Indexer reads it. Only the sync dataset has
+        /// a journal on this side.
         /// </summary>
         public FileManagement(DataSet dataset)
         {
-            _dataset = dataset;
             _syncPath = SharedStack.GlobalSettings.Settings.GetSetting(SharedStack.GlobalSettings.Settings.SettingKey.SyncFolderPath).value;
         }
 
