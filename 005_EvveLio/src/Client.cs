@@ -130,6 +130,14 @@ namespace EvveLio
         }
 
         /// <summary>
+        /// Reports a finished restore: how many files and bytes came back, and when.
+        /// </summary>
+        public void sendRestoreStats(long files, long bytes, DateTime startTime, DateTime endTime, bool fullRestore, string deviceId)
+        {
+            execute(new SendDeviceRestoreStatsRequest(files, bytes, startTime, endTime, fullRestore, deviceId));
+        }
+
+        /// <summary>
         /// The account's devices, each with its backup root.
         /// </summary>
         public List<Device> getUserDevices()

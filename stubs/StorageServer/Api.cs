@@ -62,6 +62,7 @@ namespace StorageServer
                     { "account/details", accountDetails }, { "account/licence", accountLicence }, { "account/usage", c => usage(c, false) },
                     { "account/devices", accountDevices }, { "account/freegigupdate", freeGigUpdate }, { "users/settings", userSettings },
                     { "device/create", deviceCreate }, { "device/poll", devicePoll }, { "device/debug", deviceDebug },
+                    { "device/restore", c => { requireDevice(c).restores.Add(c.p.ToString(Formatting.None)); return new { }; } },
                     { "device/licence", deviceLicence }, { "device/usage", c => usage(c, true) },
                     { "device/roots", c => new { device_root = c.device != null ? c.device.backup_root : null, sync_root = c.account.sync_root } },
                     { "folder/imminent", riskFiles }, { "folder/resources", folderResources }, { "folder/details", c => details(c, true) },

@@ -27,7 +27,7 @@ namespace StorageServer
         public string id, name, type, computer_identify, mac_address, motherboard_id, operating_system, app_version, backup_root, last_ip;
         public long account_id;
         public DateTime created, last_poll;
-        public List<string> debug = new List<string>();
+        public List<string> debug = new List<string>(), restores = new List<string>();
     }
 
     public class Session
