@@ -51,11 +51,17 @@ namespace SharedStack.RemoteData.Backup
             _progress.filesComplete++;
         }
 
+        /// <summary>
+        /// A backup that ends after the service has said STOPPED leaves it so.
+        /// </summary>
         internal void setState(RemoteCommands.BackupState state)
         {
             RemoteCommands commands = SingleInstanceServers.commands;
-            if (commands != null && commands.backupState != state)
-                commands.backupState = state;
+            if (commands == null || commands.backupState == state)
+                return;
+            if (state == RemoteCommands.BackupState.IDLE && commands.backupState == RemoteCommands.BackupState.STOPPED)
+                return;
+            commands.backupState = state;
         }
 
         internal void backupComplete()
