@@ -33,6 +33,8 @@ namespace RalraRex.RemoteData.Backup
         private Thread _thread;
         private volatile bool _stopping;
         private volatile Uploader _uploader;
+        // What a pass backs up: the stored selection, or the files and folders it was handed.
+        private FileBrowserStatePersistence _selection;
 
         private class QueuedFile
         {
@@ -85,6 +87,24 @@ namespace RalraRex.RemoteData.Backup
                 _thread.Start();
                 return RunBackupReturnCode.STARTED;
             }
+        }
+
+        /// <summary>
+        /// A manual pass over the given files and folders (folders with everything under them)
+        /// instead of the stored selection, as a drop on the window starts it.
+        /// </summary>
+        public RunBackupReturnCode runBackup(string[] paths)
+        {
+            FileBrowserStatePersistence dropped = new FileBrowserStatePersistence();
+            foreach (string path in paths)
+            {
+                if (Directory.Exists(path))
+                    dropped.setDirCheckState(path, true);
+                else
+                    dropped.setFileCheckState(path, true);
+            }
+            _selection = dropped;
+            return runBackup(false);
         }
 
         public void pauseBackup()
@@ -167,7 +187,7 @@ namespace RalraRex.RemoteData.Backup
                 }
 
                 Dictionary<string, BackupJournal.Entry> journal = BackupJournal.load();
-                List<QueuedFile> queue = scan(StatePersistence.getStatePersistence(), journal);
+                List<QueuedFile> queue = scan(_selection ?? StatePersistence.getStatePersistence(), journal);
                 if (_stopping)
                     return;
                 _reporter.start(queue.Count, queue.Sum(f => f.size));
