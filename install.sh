@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Installs what the build and the runs need from Debian (the .NET SDK is already on the machine).
 set -euo pipefail
-pkgs="mono-devel mono-csharp-shell mono-4.0-service xvfb xauth libsqlite3-0 rdiff"
+pkgs="mono-devel mono-csharp-shell mono-4.0-service xvfb xauth libsqlite3-0 rdiff xdg-utils"
 missing=""
 for p in $pkgs; do
   dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"

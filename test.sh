@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build RalraRex.slnx -nologo -v q || exit 1
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$runner" out/tests/RalraRex.Tests.dll -noshadow -parallel none "$@" | tee out/test.log
+xvfb-run -a mono "$runner" out/tests/RalraRex.Tests.dll -noshadow -parallel none "$@" | tee out/test.log
 rc=${PIPESTATUS[0]}
 summary=$(grep -aE 'Total: [0-9]+' out/test.log | tail -1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')

@@ -481,11 +481,10 @@ namespace RalraRex
                 if (view == newView)
                     return;
 
-                this.SuspendLayout();
-
                 // Every content panel is removed first, so at most one is ever hosted. SETTING
                 // adds no panel, so the content area stays empty in that view.
                 clearContent();
+                this.SuspendLayout();
 
                 switch (newView)
                 {

@@ -892,7 +892,7 @@ namespace RalraRex.Panels
 							{
 							}
 						}
-						while (num >= 500);
+						while (false); // getFileList returns the whole folder; asking again only repeats it
 						lock (fileListCacheItems)
 						{
 							fileListCacheItems.Add(keyValuePair);
@@ -1260,7 +1260,7 @@ namespace RalraRex.Panels
 			destination = null;
 			try
 			{
-				string root = Path.GetFullPath(restoreToFolder).TrimEnd('\\') + "\\";
+				string root = Path.GetFullPath(restoreToFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
 				string combined = Path.Combine(folder, fileName);
 				string full = Path.GetFullPath(combined);
 				// Accepts a destination only if its resolved full path lies inside the restore
@@ -1403,9 +1403,13 @@ namespace RalraRex.Panels
 			try
 			{
 				// Adds the file's expected size, not the bytes received, so bytesComplete tracks
-				// the planned total even if the transfer was short or cancelled.
-				_progress.bytesComplete += _progress.currentFileBytes;
-				_progress.filesComplete++;
+				// the planned total even if the transfer was short. A failed or cancelled download
+				// is skipped, so only restored files are counted.
+				if (e.Error == null && !e.Cancelled)
+				{
+					_progress.bytesComplete += _progress.currentFileBytes;
+					_progress.filesComplete++;
+				}
 				_progress.currentFileBytes = 0L;
 				_progress.currentFileBytesComplete = 0L;
 				updateProgressPanel(force: true);

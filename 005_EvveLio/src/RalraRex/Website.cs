@@ -42,7 +42,12 @@ namespace RalraRex
         {
             try
             {
-                Process.Start(url);
+                // Mono's shell execute does not reach the desktop's opener, so off Windows it is
+                // called by name.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start("xdg-open", "\"" + url + "\"");
+                else
+                    Process.Start(url);
             }
             catch (Exception ex)
             {

@@ -97,7 +97,7 @@ namespace RalraRex.Popups.Dialogs
 		/// </summary>
 		private void setProgress(int progress)
 		{
-			for (int i = 0; i <= 14; i++)
+			for (int i = 1; i <= 14; i++)
 			{
 				try
 				{
