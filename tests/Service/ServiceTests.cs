@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using RalraRex.Components;
 using RalraRex.DatabaseV2;
 using RalraRex.InterApp.Remoting.ClientServer;
+using RalraRex.InterApp.Remoting.RemotedObjects;
 using RalraRex.Utilities;
 using Xunit;
 
@@ -22,7 +23,7 @@ namespace RalraRex.Tests.Service
     {
         private readonly string home = Path.Combine(Path.GetTempPath(), "service-" + Guid.NewGuid().ToString("N"));
         private readonly string install;
-        private readonly StorageStandIn server = new StorageStandIn();
+        private readonly StorageStandIn server = new StorageStandIn("--latest-version", "9.0.0.0");
         private string channel, deviceId;
 
         public ServiceTests()
@@ -110,9 +111,9 @@ namespace RalraRex.Tests.Service
             return log().Split('\n').Count(l => l.Contains(text));
         }
 
-        private static void waitFor(Func<bool> done)
+        private static void waitFor(Func<bool> done, int seconds = 60)
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(60);
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
             while (!done())
             {
                 Assert.True(DateTime.UtcNow < end, "timed out");
@@ -164,7 +165,7 @@ namespace RalraRex.Tests.Service
         }
 
         [Fact]
-        public void AnotherDevicesRequestsAndHandledOnesAreNotHandled()
+        public void OtherDevicesAndHandledRequestsAreIgnoredAndAnUpdateReachesTheWindow()
         {
             logIn();
             publish("{\"type\":\"log_request\",\"device_id\":\"other\",\"timestamp\":1765700001}");
@@ -179,6 +180,19 @@ namespace RalraRex.Tests.Service
             Assert.Equal("", setting(Settings.SettingKey.LAST_LOG_SEND_REQUEST_PROCESSED));
             Assert.False(File.Exists(Path.Combine(SystemInfo.getResourceDir(), "repair", "repair.txt")));
             Assert.Equal("999", setting(Settings.SettingKey.BackupSpaceUsed));
+
+            // The hourly update check, as the scheduler runs it: the stand-in offers a newer
+            // version, Updater.exe answers 1 and the window hears ApplicationUpdated.
+            bool updated = false;
+            RemoteEvent window = new RemoteEvent();
+            window.addHandler((sender, e) => updated = true);
+            SingleInstanceClients.initAllClients();
+            SingleInstanceClients.connectClients();
+            waitFor(() => SingleInstanceClients.commands.remoteObject.remotedObject != null);
+            ((RemoteCommands)SingleInstanceClients.commands.remoteObject.remotedObject).ApplicationUpdated.addHandler(window.raise);
+            Settings.SetValue(Settings.SettingKey.lastSoftwareUpdateDate, DateTime.Now.AddHours(-2).ToString());
+            waitFor(() => updated, 90);
+            SingleInstanceClients.stopAllClients();
         }
     }
 }
