@@ -19,46 +19,21 @@ namespace RalraRex.Sync
     /// overwritten or deleted. After a pass that applied everything, LastSyncSuccessTime moves on
     /// to the newest change applied.
     /// </summary>
-    public class DownQueueProcessor
+    public class DownQueueProcessor : QueueProcessor
     {
-        private const int BATCH = 50;
-        private const int IDLE_WAIT_MS = 5000;
-
         private static readonly HashSet<string> _beingWritten = new HashSet<string>();
 
-        private Thread _thread;
-        private volatile bool _stop;
-
-        private ALTANIXClient _client;
-        private FileManagement _fileManagement;
-        private QueueMarshall _queueMarshall;
         private double _newestApplied;
         private bool _passFailed;
 
         public void startDownQueueProcessor()
         {
-            if (_thread != null && _thread.IsAlive) { return; }
-            _stop = false;
-            _thread = new Thread(new ThreadStart(run));
-            _thread.IsBackground = true;
-            _thread.Name = "DownQueueThread";
-            _thread.Start();
+            start("DownQueueThread");
         }
 
-        /// <summary>
-        /// Safe to call when the processor never started.
-        /// </summary>
-        public void abort()
+        protected override AutoResetEvent queueChanged
         {
-            _stop = true;
-            if (_thread == null || !_thread.IsAlive) { return; }
-            QueueMarshall.downQueueChanged.Set();
-            try
-            {
-                if (!_thread.Join(5000))
-                    _thread.Abort();
-            }
-            catch (Exception) { }
+            get { return QueueMarshall.downQueueChanged; }
         }
 
         /// <summary>
@@ -89,29 +64,7 @@ namespace RalraRex.Sync
             }
         }
 
-        private void run()
-        {
-            while (!_stop)
-            {
-                bool worked = false;
-                try
-                {
-                    worked = processQueues();
-                }
-                catch (ThreadAbortException)
-                {
-                    throw;
-                }
-                catch (Exception ex)
-                {
-                    Logger.logException(ex, Logger.LogFile.sync);
-                }
-                if (!worked && !_stop)
-                    QueueMarshall.downQueueChanged.WaitOne(IDLE_WAIT_MS);
-            }
-        }
-
-        private bool processQueues()
+        protected override bool processQueues()
         {
             _queueMarshall = new QueueMarshall(Initiator.Client_Service);
             List<QueueMarshall.Item> actions = _queueMarshall.peek("incoming_actions", BATCH);

@@ -16,68 +16,20 @@ namespace RalraRex.Sync
     /// deletions. Each result is recorded in the journal. An item the server could not be asked
     /// about stays queued for a later pass; one it refused is logged and dropped.
     /// </summary>
-    public class UpQueueProcessor
+    public class UpQueueProcessor : QueueProcessor
     {
-        private const int BATCH = 50;
-        private const int IDLE_WAIT_MS = 5000;
-
-        private Thread _thread;
-        private volatile bool _stop;
-
-        private ALTANIXClient _client;
-        private FileManagement _fileManagement;
-        private QueueMarshall _queueMarshall;
 
         public void startUpQueueProcessor()
         {
-            if (_thread != null && _thread.IsAlive) { return; }
-            _stop = false;
-            _thread = new Thread(new ThreadStart(run));
-            _thread.IsBackground = true;
-            _thread.Name = "UpQueueThread";
-            _thread.Start();
+            start("UpQueueThread");
         }
 
-        /// <summary>
-        /// Safe to call when the processor never started.
-        /// </summary>
-        public void abort()
+        protected override AutoResetEvent queueChanged
         {
-            _stop = true;
-            if (_thread == null || !_thread.IsAlive) { return; }
-            QueueMarshall.upQueueChanged.Set();
-            try
-            {
-                if (!_thread.Join(5000))
-                    _thread.Abort();
-            }
-            catch (Exception) { }
+            get { return QueueMarshall.upQueueChanged; }
         }
 
-        private void run()
-        {
-            while (!_stop)
-            {
-                bool worked = false;
-                try
-                {
-                    worked = processQueues();
-                }
-                catch (ThreadAbortException)
-                {
-                    throw;
-                }
-                catch (Exception ex)
-                {
-                    Logger.logException(ex, Logger.LogFile.sync);
-                }
-                if (!worked && !_stop)
-                    QueueMarshall.upQueueChanged.WaitOne(IDLE_WAIT_MS);
-            }
-        }
-
-        /// <summary>One pass over the queues; true when any item was taken out.</summary>
-        private bool processQueues()
+        protected override bool processQueues()
         {
             _queueMarshall = new QueueMarshall(Initiator.Client_Service);
             List<QueueMarshall.Item> actions = _queueMarshall.peek("outgoing_actions", BATCH);
