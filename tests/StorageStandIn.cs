@@ -59,6 +59,15 @@ namespace RalraRex.Tests
             return JObject.Parse(File.ReadAllText(Path.Combine(dataFolder, "state.json")));
         }
 
+        /// <summary>
+        /// Holds the server (SIGSTOP: connections wait unanswered, as from a stalled server) or
+        /// lets it go on.
+        /// </summary>
+        public void hold(bool held)
+        {
+            Process.Start("kill", (held ? "-STOP " : "-CONT ") + _server.Id).WaitForExit();
+        }
+
         private void stop()
         {
             if (_server == null)

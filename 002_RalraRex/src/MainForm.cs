@@ -489,8 +489,8 @@ namespace RalraRex
                 switch (newView)
                 {
                     case VIEWS.BACKUP_HOME:
-                        backupHomePanel.updateStatsAsync();
                         this.Controls.Add(backupHomePanel);
+                        backupHomePanel.updateStatsAsync();
                         // Index 0 puts the panel at the front of the z-order, and WinForms docks
                         // front controls last. The Fill panel therefore takes only the space left
                         // between the top navigation and the bottom footer.

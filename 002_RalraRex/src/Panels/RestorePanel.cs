@@ -1187,10 +1187,10 @@ namespace RalraRex.Panels
 			FolderDetail folderDetail = tn.Tag as FolderDetail;
 			KeyValuePair<string, List<RestoreFileListViewItem>> keyValuePair = getCachedFiles(folderDetail.resource_id);
 			// Folders never opened in the file list have no cached items, so their files are
-			// fetched now, but only when the whole folder is checked.
+			// fetched now, unless the folder is unchecked.
 			if (string.IsNullOrEmpty(keyValuePair.Key))
 			{
-				if (_statePersistence.getDirCheckState(text) == RalraRex.Models.CheckState.Checked)
+				if (_statePersistence.getDirCheckState(text) != RalraRex.Models.CheckState.Unchecked)
 				{
 					List<FileDetail> list = new List<FileDetail>();
 					try
@@ -1239,9 +1239,9 @@ namespace RalraRex.Panels
 				}
 			}
 			updateProgressPanel(force: false);
-			// Only fully checked folders with unloaded children are expanded here; partly checked
-			// ones can only hold checked items in folders the user already loaded.
-			if (_statePersistence.getDirCheckState(text) == RalraRex.Models.CheckState.Checked && tn.Nodes.Count == 1 && tn.Nodes[0].Text == ";")
+			// Checked and partly checked folders with unloaded children are expanded here; a ticked
+			// folder with one item unticked is partly checked, yet its unloaded folders are ticked.
+			if (_statePersistence.getDirCheckState(text) != RalraRex.Models.CheckState.Unchecked && tn.Nodes.Count == 1 && tn.Nodes[0].Text == ";")
 			{
 				populateNode(tn, updateUI: false);
 			}
