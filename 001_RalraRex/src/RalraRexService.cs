@@ -174,7 +174,7 @@ namespace RalraRex
             if(!System.IO.Directory.Exists(updatePath))
                 return;
 
-            string updater = string.Format("{0}\\{1}", updatePath, "Updater.exe");
+            string updater = System.IO.Path.Combine(updatePath, "Updater.exe");
 
             Logger.logMessage("Starting software update...", Logger.LogFile.service);
             

@@ -202,6 +202,7 @@ namespace RalraRex
                 }
                 Logger.logMessage("APP: settings saved", Logger.LogFile.APP);
                 Settings.TriggerSettingsChangedEvent();
+                new InterApp.Remoting.ClientServer.SingleCommanderClient().runCommandAsync(InterApp.Remoting.ClientServer.SafeClientCommands.COMMAND.CLIENT_CHANGED_PERFORMANCE_SETTINGS);
             }
             catch (Exception ex)
             {

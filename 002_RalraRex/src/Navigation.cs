@@ -167,7 +167,7 @@ namespace RalraRex
                 // it is swallowed.
                 if (System.IO.Directory.Exists(Settings.cachedSettings.SyncFolderPath))
                 {
-                    System.Diagnostics.Process.Start(Settings.cachedSettings.SyncFolderPath);
+                    Website.LaunchWebsite(Settings.cachedSettings.SyncFolderPath);
                 }
             }
             catch(Exception){}

@@ -197,7 +197,8 @@ namespace EvveLio
 
         /// <summary>
         /// Everything in the sync folder on the server, folders and files, as change-log entries
-        /// (walked from the sync root).
+        /// (walked from the sync root), and the deletes made since the last sync pass
+        /// (LastSyncSuccessTime), which the walk no longer finds.
         /// </summary>
         public ChangeLog getSyncFolderChangeLogSnapshot()
         {
@@ -219,6 +220,10 @@ namespace EvveLio
                     log.Add(file.convertToChangeLogItem());
                 }
             }
+            double since;
+            double.TryParse(SharedStack.GlobalSettings.Settings.GetSetting(SharedStack.GlobalSettings.Settings.SettingKey.LastSyncSuccessTime).value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out since);
+            if (since > 0)
+                log.AddRange(getSyncChangeLog(since).Where(item => item.current_state == ResourceStatus.deleted));
             return log;
         }
 

@@ -176,6 +176,9 @@ namespace RalraRex.Tests.Backup
                 select();
 
                 BackupAsync backup = newBackup();
+                // Idle, there is nothing to pause.
+                backup.pauseBackup();
+                Assert.False(backup.isPaused);
                 Assert.Equal(RunBackupReturnCode.STARTED, backup.runBackup(false));
                 backup.pauseBackup();
                 Thread.Sleep(1500);

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Mono.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using BackupAsync = global::RalraRex.RemoteData.Backup.BackupAsync;
@@ -60,6 +61,20 @@ namespace RalraRex.Tests.Backup
         private static void set(SettingKey key, object value)
         {
             Settings.SetValue(key, value.ToString());
+        }
+
+        /// <summary>
+        /// Leaves the setting unstored, as a fresh install has it.
+        /// </summary>
+        private static void unset(SettingKey key)
+        {
+            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(global::RalraRex.Utilities.SystemInfo.getResourceDir(), "settings.db")))
+            using (SqliteCommand command = new SqliteCommand("DELETE FROM settings WHERE name=@name", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("@name", key.ToString());
+                command.ExecuteNonQuery();
+            }
         }
 
         private static string unixTime(DateTime t)
@@ -151,38 +166,52 @@ namespace RalraRex.Tests.Backup
                 Tuple.Create<string, Action, bool, bool>("pause on battery, on mains", () => set(SettingKey.batteryDelay, true), false, false),
             };
             List<string> failures = new List<string>();
-            foreach (var phase in phases)
+            List<BackupAsync> backups = new List<BackupAsync>();
+            // Pause and resume act on a pass under way: against a stalled server, the passes stay so.
+            using (StorageStandIn server = new StorageStandIn())
             {
-                set(SettingKey.AdvancedSchedule, "");
-                set(SettingKey.backupsUntilUserActivity, false);
-                set(SettingKey.batteryDelay, false);
-                KVStore.SetValue(KVStore.KVKey.manualBackupPause, "False");
-                KVStore.SetValue(KVStore.KVKey.manualBackupResume, "False");
-                phase.Item2();
-
-                List<Scheduler> phaseSchedulers = new List<Scheduler>();
-                BackupAsync running = new BackupAsync(new RemotingBackupProgressReporter(), null);
-                BackupAsync paused = new BackupAsync(new RemotingBackupProgressReporter(), null);
-                paused.pauseBackup();
-                foreach (BackupAsync backup in new[] { running, paused })
+                server.hold(true);
+                paidHourly();
+                foreach (var phase in phases)
                 {
-                    // As the service handles them.
-                    Scheduler scheduler = new Scheduler(backup);
-                    scheduler.BackupShouldPause += (s, e) => { if (!backup.isPaused) backup.pauseBackup(); };
-                    scheduler.BackupShouldResume += (s, e) => { if (backup.isPaused) backup.resumeBackup(); };
-                    schedulers.Add(scheduler);
-                    phaseSchedulers.Add(scheduler);
+                    set(SettingKey.AdvancedSchedule, "");
+                    set(SettingKey.backupsUntilUserActivity, false);
+                    set(SettingKey.batteryDelay, false);
+                    KVStore.SetValue(KVStore.KVKey.manualBackupPause, "False");
+                    KVStore.SetValue(KVStore.KVKey.manualBackupResume, "False");
+                    phase.Item2();
+
+                    List<Scheduler> phaseSchedulers = new List<Scheduler>();
+                    BackupAsync running = new BackupAsync(new RemotingBackupProgressReporter(), null);
+                    BackupAsync paused = new BackupAsync(new RemotingBackupProgressReporter(), null);
+                    running.runBackup(false);
+                    paused.runBackup(false);
+                    paused.pauseBackup();
+                    backups.Add(running);
+                    backups.Add(paused);
+                    foreach (BackupAsync backup in new[] { running, paused })
+                    {
+                        // As the service handles them.
+                        Scheduler scheduler = new Scheduler(backup);
+                        scheduler.BackupShouldPause += (s, e) => { if (!backup.isPaused) backup.pauseBackup(); };
+                        scheduler.BackupShouldResume += (s, e) => { if (backup.isPaused) backup.resumeBackup(); };
+                        schedulers.Add(scheduler);
+                        phaseSchedulers.Add(scheduler);
+                    }
+                    Thread.Sleep(3600);
+                    stop(phaseSchedulers);
+                    if (running.isPaused != phase.Item3 || paused.isPaused != phase.Item4)
+                        failures.Add(phase.Item1 + ": running backup paused " + running.isPaused + ", paused backup paused " + paused.isPaused);
                 }
-                Thread.Sleep(3600);
-                stop(phaseSchedulers);
-                if (running.isPaused != phase.Item3 || paused.isPaused != phase.Item4)
-                    failures.Add(phase.Item1 + ": running backup paused " + running.isPaused + ", paused backup paused " + paused.isPaused);
+                server.hold(false);
             }
+            foreach (BackupAsync backup in backups)
+                backup.stopBackup();
             return failures;
         }
 
         /// <summary>
-        /// The schedule's rules: twelve schedulers started 1.5 s apart, each checking its case 60 s
+        /// The schedule's rules: thirteen schedulers started 1.5 s apart, each checking its case 60 s
         /// later; the pause and resume rules run in that minute.
         /// </summary>
         [Fact]
@@ -198,6 +227,7 @@ namespace RalraRex.Tests.Backup
                 Tuple.Create<string, bool, Action>("manual", false, () => set(SettingKey.backupFrequency, "manual")),
                 Tuple.Create<string, bool, Action>("daily, start time passed since the last backup", true, () => { set(SettingKey.backupFrequency, "daily"); set(SettingKey.BackupStartTime, "00:00:00"); set(SettingKey.lastBackupDate, DateTime.Now.AddHours(-25)); }),
                 Tuple.Create<string, bool, Action>("daily, start time later today", false, () => { set(SettingKey.backupFrequency, "daily"); set(SettingKey.BackupStartTime, "23:59:59"); }),
+                Tuple.Create<string, bool, Action>("no schedule chosen (daily), start time passed since the last backup", true, () => { unset(SettingKey.backupFrequency); set(SettingKey.BackupStartTime, "00:00:00"); set(SettingKey.lastBackupDate, DateTime.Now.AddHours(-25)); }),
                 Tuple.Create<string, bool, Action>("advanced, inside the window", true, () => { set(SettingKey.backupFrequency, "advanced"); set(SettingKey.AdvancedSchedule, "{\"days\":[0,1,2,3,4,5,6],\"start\":\"00:00\",\"end\":\"00:00\"}"); set(SettingKey.IntervalScheduleInterval, 1); }),
                 Tuple.Create<string, bool, Action>("advanced, on no day", false, () => { set(SettingKey.backupFrequency, "advanced"); set(SettingKey.AdvancedSchedule, "{\"days\":[],\"start\":\"00:00\",\"end\":\"00:00\"}"); }),
                 Tuple.Create<string, bool, Action>("trial days over", false, () => { set(SettingKey.SubscriptionPlan, "trial"); set(SettingKey.LicenceExpiry, unixTime(DateTime.Now.AddDays(-2))); }),

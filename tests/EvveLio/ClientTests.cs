@@ -315,6 +315,8 @@ namespace RalraRex.Tests.EvveLio
                 Assert.True(restore.downloadResourceAsync(file.resource_id, restored, "report", decrypt: true));
                 Assert.True(done.WaitOne(30000));
                 Assert.Equal("report", completedFor);
+                // Mono's WebClient may raise the last progress after the completion.
+                SpinWait.SpinUntil(() => Interlocked.Read(ref received) == data.Length, 5000);
                 Assert.Equal(data.Length, received);
                 Assert.Equal(data, File.ReadAllBytes(restored));
 

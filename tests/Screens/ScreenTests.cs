@@ -302,6 +302,11 @@ namespace RalraRex.Tests.Screens
             FooterPanel footer = hosted<FooterPanel>();
             waitFor(() => text(named(homePanel, "captionLabel")) == "0 files are now stored in your cloud using 0 Bytes space");
             Assert.False(ui(() => footer.Visible));
+            // OK in the settings dialog tells the service.
+            click(ui(() => named(homePanel, "nextBackupLabel")));
+            FrmSettings dialog = popup<FrmSettings>();
+            ui(() => all(dialog).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK").PerformClick());
+            until(() => log("service").Contains("performance preferences refreshed"), 20);
 
             // The server stalls, so the service's pass waits on it until the window has paused it.
             hold(true);
@@ -311,6 +316,7 @@ namespace RalraRex.Tests.Screens
             Assert.Equal("Your BeltaFen Trial will expire in 13 Days", ui(() => text(named(days, "titleLabel"))));
             click(ui(() => named(days, "continueCheckBox")));
             waitFor(() => form.view == MainForm.VIEWS.BACKUP_PROGRESS);
+            Assert.True(ui(() => form.Enabled));
             BackupPanel progress = hosted<BackupPanel>();
             click(ui(() => button(progress, "Pause")));
             waitFor(() => shown(progress).Contains("Your Backup is Paused") && shown(progress).Contains("Resume") && !shown(progress).Contains("Pause"));
@@ -389,6 +395,10 @@ namespace RalraRex.Tests.Screens
             DateTime next = DateTime.Today.AddHours(2.5);
             waitFor(() => text(named(homePanel, "scheduleTypeLabel")) == "Daily"
                 && text(named(homePanel, "nextBackupLabel")) == next.ToShortDateString() + " " + next.ToShortTimeString());
+
+            Directory.CreateDirectory(files("sync"));
+            click(ui(() => all(form).OfType<NavButton>().Single(b => b.text == "Sync Folder")));
+            Assert.Equal(files("sync"), browsed(1)[0]);
         }
 
         [Fact]
@@ -398,6 +408,11 @@ namespace RalraRex.Tests.Screens
             write("drop/a.txt", "alpha");
             write("drop/b.txt", "bravo");
             launch();
+            // A new install backs up daily, from midnight.
+            BackupHomePanel homePanel = hosted<BackupHomePanel>();
+            DateTime midnight = DateTime.Today.AddDays(1);
+            waitFor(() => text(named(homePanel, "scheduleTypeLabel")) == "Daily"
+                && text(named(homePanel, "nextBackupLabel")) == midnight.ToShortDateString() + " " + midnight.ToShortTimeString());
             DragEventArgs drag = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { files("drop") }), 0, 5, 5, DragDropEffects.Copy, DragDropEffects.None);
             raise(form, "OnDragEnter", drag);
             waitFor(() => drag.Effect == DragDropEffects.Copy);
@@ -416,6 +431,7 @@ namespace RalraRex.Tests.Screens
             click(ui(() => named(upgrade, "button")));
             Assert.EndsWith("&p=upgrade&reason=limit", browsed(1)[0]);
             waitFor(() => upgrade.IsDisposed && shown(panel).Contains("Drop files or folders here to back them up now"));
+            Assert.True(ui(() => form.Enabled));
             Thread.Sleep(1000);
             Assert.Equal(new[] { "a.txt", "b.txt" }, stored());
         }
@@ -503,6 +519,7 @@ namespace RalraRex.Tests.Screens
             Assert.False((bool)stats["full_restore"]);
             raise(done.restoreCompletePanel1.okButton, "OnClick", EventArgs.Empty);
             waitFor(() => form.view == MainForm.VIEWS.BACKUP_HOME);
+            Assert.StartsWith(Path.Combine(target, "BeltaFen_Restore_"), browsed(1)[0]);
         }
 
         [Fact]

@@ -23,7 +23,8 @@ namespace RalraRex.Tests.Service
     {
         private readonly string home = Path.Combine(Path.GetTempPath(), "service-" + Guid.NewGuid().ToString("N"));
         private readonly string install;
-        private readonly StorageStandIn server = new StorageStandIn("--latest-version", "9.0.0.0");
+        // It offers the version the program has (AppInfo.Version, read with no brand set).
+        private StorageStandIn server = new StorageStandIn("--latest-version", "1.4.0.6");
         private string channel, deviceId;
 
         public ServiceTests()
@@ -181,8 +182,9 @@ namespace RalraRex.Tests.Service
             Assert.False(File.Exists(Path.Combine(SystemInfo.getResourceDir(), "repair", "repair.txt")));
             Assert.Equal("999", setting(Settings.SettingKey.BackupSpaceUsed));
 
-            // The hourly update check, as the scheduler runs it: the stand-in offers a newer
-            // version, Updater.exe answers 1 and the window hears ApplicationUpdated.
+            // The hourly update check, as the scheduler runs it: Updater.exe answers "up to date"
+            // and the window is not told; once the stand-in offers a newer version, it answers 1
+            // and the window hears ApplicationUpdated.
             bool updated = false;
             RemoteEvent window = new RemoteEvent();
             window.addHandler((sender, e) => updated = true);
@@ -190,6 +192,12 @@ namespace RalraRex.Tests.Service
             SingleInstanceClients.connectClients();
             waitFor(() => SingleInstanceClients.commands.remoteObject.remotedObject != null);
             ((RemoteCommands)SingleInstanceClients.commands.remoteObject.remotedObject).ApplicationUpdated.addHandler(window.raise);
+            Settings.SetValue(Settings.SettingKey.lastSoftwareUpdateDate, DateTime.Now.AddHours(-2).ToString());
+            waitFor(() => count("Starting software update...") == 2, 90);
+            Thread.Sleep(5000);
+            Assert.False(updated);
+            server.Dispose();
+            server = new StorageStandIn("--latest-version", "9.0.0.0");
             Settings.SetValue(Settings.SettingKey.lastSoftwareUpdateDate, DateTime.Now.AddHours(-2).ToString());
             waitFor(() => updated, 90);
             SingleInstanceClients.stopAllClients();

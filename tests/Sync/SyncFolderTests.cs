@@ -177,16 +177,22 @@ namespace RalraRex.Tests.Sync
                 File.SetLastWriteTimeUtc(yPath, marked);
 
                 b.renameFiles(new List<FileRenameRequestItem> { new FileRenameRequestItem(x, "x2.txt") });
-                put(b, shared, "z.txt", "zed");
+                string z = put(b, shared, "z.txt", "zed");
                 pull(true);
                 Assert.Equal(new[] { "x2.txt", "y.txt", "z.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Shared")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(marked, File.GetLastWriteTimeUtc(yPath));
+
+                // A start after an off-time walks the tree: a delete made meanwhile follows too.
+                b.removeFiles(new List<FileRemoveRequestItem> { new FileRemoveRequestItem(z) }, true);
+                put(b, shared, "w.txt", "double-u");
+                pull(true);
+                Assert.Equal(new[] { "w.txt", "x2.txt", "y.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Shared")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
 
                 b.removeFiles(new List<FileRemoveRequestItem> { new FileRemoveRequestItem(y) }, true);
                 b.renameFolders(new List<FolderRenameRequestItem> { new FolderRenameRequestItem(shared, "Common") });
                 pull(false);
                 Assert.False(Directory.Exists(Path.Combine(syncFolder, "Shared")));
-                Assert.Equal(new[] { "x2.txt", "z.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Common")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.Equal(new[] { "w.txt", "x2.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Common")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal("ex", File.ReadAllText(Path.Combine(syncFolder, "Common", "x2.txt")));
                 Assert.NotEqual("", GlobalSettings.GetSetting(GlobalSettings.SettingKey.LastSyncSuccessTime).value);
             }

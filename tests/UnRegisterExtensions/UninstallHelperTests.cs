@@ -37,7 +37,18 @@ namespace RalraRex.Tests.UnRegisterExtensions
         [Fact]
         public void TwoArgumentsUnregisterClearUpdatesAndOpenQuestionnaire()
         {
-            run("BeltaFen", "uninstall-survey");
+            // Short-lived processes come and go while the helper looks for the service's.
+            using (Process churn = Process.Start("sh", "-c \"while :; do for i in $(seq 80); do sleep 0.01 & done; wait; done\""))
+            {
+                try
+                {
+                    run("BeltaFen", "uninstall-survey");
+                }
+                finally
+                {
+                    churn.Kill();
+                }
+            }
             string log = File.ReadAllText(Path.Combine(install, "debug.txt"));
             Assert.Contains("Attempting to kill service process", log);
             Assert.Contains("RegisterExtensionDotNet20_x86: unregistered MPCBContextMenu.dll", log);

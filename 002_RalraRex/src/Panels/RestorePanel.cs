@@ -435,7 +435,7 @@ namespace RalraRex.Panels
 			{
 				// Opens the restore folder in Explorer; a failure there must not stop the panel
 				// returning to the selection view.
-				Process.Start(restoreToFolder);
+				Website.LaunchWebsite(restoreToFolder);
 			}
 			catch (Exception)
 			{

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using RalraRex.Database;
 using RalraRex.DatabaseV2;
@@ -38,11 +37,7 @@ namespace RalraRex.Utilities
                 }
                 if (!string.IsNullOrEmpty(resourceId) && Directory.Exists(folder))
                 {
-                    // Explorer's stand-in off Windows is xdg-open: Mono's shell execute does not reach it.
-                    if (Environment.OSVersion.Platform == PlatformID.Unix)
-                        Process.Start("xdg-open", "\"" + folder.Replace('\\', '/') + "\"");
-                    else
-                        Process.Start(folder);
+                    Website.LaunchWebsite(folder);
                 }
                 else
                 {

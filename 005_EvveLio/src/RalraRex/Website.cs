@@ -36,7 +36,8 @@ namespace RalraRex
         }
 
         /// <summary>
-        /// Opens the address in the desktop's browser (under Mono through xdg-open).
+        /// Opens the address in the desktop's browser, or a folder in its file manager (under
+        /// Mono through xdg-open).
         /// </summary>
         public static void LaunchWebsite(string url)
         {
@@ -45,7 +46,7 @@ namespace RalraRex
                 // Mono's shell execute does not reach the desktop's opener, so off Windows it is
                 // called by name.
                 if (Environment.OSVersion.Platform == PlatformID.Unix)
-                    Process.Start("xdg-open", "\"" + url + "\"");
+                    Process.Start("xdg-open", "\"" + url.Replace('\\', '/') + "\"");
                 else
                     Process.Start(url);
             }

@@ -67,9 +67,19 @@ namespace InstMgr
             Process[] processes = Process.GetProcesses();
             foreach (Process process in processes)
             {
+                string processName;
+                try
+                {
+                    processName = process.ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    // It has ended since the list was taken.
+                    continue;
+                }
                 // Matches either the fixed process name or the one given by the caller; an empty
                 // appName matches no running process.
-                if ((process.ProcessName == "RalraRex") || (process.ProcessName == appName))
+                if ((processName == "RalraRex") || (processName == appName))
                 {
                     string sMessagePart = " Stopped Successfully";
 
@@ -84,7 +94,7 @@ namespace InstMgr
                         sMessagePart = " Failed to stop";
                     }
 
-                    TxtDebugWriter.outputMessage(process.ProcessName + " " + sMessagePart);
+                    TxtDebugWriter.outputMessage(processName + " " + sMessagePart);
                 }
             }
         }

@@ -155,7 +155,7 @@ namespace RalraRex.Popups.Dialogs
 			if (e.Button == MouseButtons.Left)
 			{
 				Website.LaunchWebsite((long)Brand.partnerId, "upgrade&reason=daysremaining");
-				base.Dispose();
+				base.Close();
 			}
 		}
 
@@ -164,7 +164,7 @@ namespace RalraRex.Popups.Dialogs
 		/// </summary>
 		private void continueCheckBox_MouseClick(object sender, MouseEventArgs e)
 		{
-			base.Dispose();
+			base.Close();
 		}
 
 		protected override void Dispose(bool disposing)

@@ -127,7 +127,7 @@ namespace RalraRex.Popups.Dialogs
             if (e.Button == MouseButtons.Left)
             {
                 Website.LaunchWebsite(buttonLink);
-                this.Dispose();
+                this.Close();
             }
         }
     }

@@ -40,6 +40,17 @@ namespace SharedStack.GlobalSettings
         }
 
         /// <summary>
+        /// What a key reads until a value is stored: the schedule the settings dialog shows first.
+        /// </summary>
+        private static readonly Dictionary<SettingKey, string> defaults = new Dictionary<SettingKey, string> { { SettingKey.backupFrequency, "daily" } };
+
+        private static string defaultValue(SettingKey key)
+        {
+            string value;
+            return defaults.TryGetValue(key, out value) ? value : "";
+        }
+
+        /// <summary>
         /// A snapshot of the stored values; the licence figures are derived from the stored
         /// licence values when read.
         /// </summary>
@@ -136,11 +147,12 @@ namespace SharedStack.GlobalSettings
         }
 
         /// <summary>
-        /// Returns "" when the key is unset or the store cannot be read, never null.
+        /// Returns the key's default ("" for most) when it is unset or the store cannot be read,
+        /// never null.
         /// </summary>
         public static SettingValue GetSetting(SettingKey key)
         {
-            SettingValue setting = new SettingValue();
+            SettingValue setting = new SettingValue { value = defaultValue(key) };
             try
             {
                 object value = StandardQueries.executeScalar("SELECT value FROM settings WHERE name=@p0", DB.settings, key.ToString());
@@ -183,7 +195,7 @@ namespace SharedStack.GlobalSettings
                 Dictionary<string, string> values = new Dictionary<string, string>();
                 foreach (SettingRow row in CollectionQueries.GetQueryResult("SELECT name, value FROM settings", DB.settings, typeof(SettingRow)))
                     values[row.name] = row.value;
-                Func<SettingKey, string> get = k => values.ContainsKey(k.ToString()) ? values[k.ToString()] : "";
+                Func<SettingKey, string> get = k => values.ContainsKey(k.ToString()) ? values[k.ToString()] : defaultValue(k);
 
                 CachedSettings cache = new CachedSettings();
                 cache.SyncFolderPath = get(SettingKey.SyncFolderPath);

@@ -107,19 +107,24 @@ namespace RalraRex.RemoteData.Backup
             return runBackup(false);
         }
 
+        /// <summary>
+        /// Holds the pass at its next file; does nothing when no pass runs.
+        /// </summary>
         public void pauseBackup()
         {
+            if (!isRunning())
+                return;
             _resumed.Reset();
-            if (isRunning())
-                _reporter.setState(RemoteCommands.BackupState.PAUSED);
+            _reporter.setState(RemoteCommands.BackupState.PAUSED);
             Logger.logMessage("backup paused", Logger.LogFile.service);
         }
 
         public void resumeBackup()
         {
+            if (!isRunning())
+                return;
             _resumed.Set();
-            if (isRunning())
-                _reporter.setState(RemoteCommands.BackupState.RUNNING);
+            _reporter.setState(RemoteCommands.BackupState.RUNNING);
             Logger.logMessage("backup resumed", Logger.LogFile.service);
         }
 

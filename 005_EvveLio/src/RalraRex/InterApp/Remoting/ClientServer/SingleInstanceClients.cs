@@ -122,7 +122,7 @@ namespace RalraRex.InterApp.Remoting.ClientServer
     /// </summary>
     public static class SafeClientCommands
     {
-        public enum COMMAND { START_BACKUP, Start = START_BACKUP, STOP_BACKUP, PAUSE_BACKUP, RESUME_BACKUP }
+        public enum COMMAND { START_BACKUP, Start = START_BACKUP, STOP_BACKUP, PAUSE_BACKUP, RESUME_BACKUP, CLIENT_CHANGED_PERFORMANCE_SETTINGS }
 
         internal static RemoteCommands getCommands()
         {
@@ -161,6 +161,7 @@ namespace RalraRex.InterApp.Remoting.ClientServer
                         case SafeClientCommands.COMMAND.STOP_BACKUP: remoteCommands.StopBackup.raise(); break;
                         case SafeClientCommands.COMMAND.PAUSE_BACKUP: remoteCommands.PauseBackup.raise(); break;
                         case SafeClientCommands.COMMAND.RESUME_BACKUP: remoteCommands.ResumeBackup.raise(); break;
+                        case SafeClientCommands.COMMAND.CLIENT_CHANGED_PERFORMANCE_SETTINGS: remoteCommands.ClientChangedPerformanceSettings.raise(); break;
                     }
                 }
                 catch (Exception)
