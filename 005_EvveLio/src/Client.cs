@@ -222,8 +222,7 @@ namespace EvveLio
             }
             double since;
             double.TryParse(SharedStack.GlobalSettings.Settings.GetSetting(SharedStack.GlobalSettings.Settings.SettingKey.LastSyncSuccessTime).value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out since);
-            if (since > 0)
-                log.AddRange(getSyncChangeLog(since).Where(item => item.current_state == ResourceStatus.deleted));
+            log.AddRange(getSyncChangeLog(since).Where(item => item.current_state == ResourceStatus.deleted));
             return log;
         }
 
