@@ -40,7 +40,7 @@ namespace RalraRex.Tests.Backup
             Directory.CreateDirectory(files);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             File.Delete(credentials);
-            SingleInstanceServers.startAllServers();
+            startServers();
             RemoteCommands commands = SingleInstanceServers.commands;
             commands.BackupStateChanged.addHandler((s, e) => { lock (states) states.Add(commands.backupState); });
             commands.BackupComplete.addHandler((s, e) => Interlocked.Increment(ref completes));
@@ -52,6 +52,18 @@ namespace RalraRex.Tests.Backup
             SingleInstanceServers.stopAllServers();
             File.Delete(credentials);
             Directory.Delete(home, true);
+        }
+
+        /// <summary>
+        /// The service's servers, in this process. A window earlier in this process that heard from
+        /// a real service was handed a proxy to its objects, which holds their names here until it
+        /// is collected.
+        /// </summary>
+        internal static void startServers()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            SingleInstanceServers.startAllServers();
         }
 
         private static void signUp()

@@ -119,7 +119,7 @@ namespace RalraRex.Tests.Backup
                     StatePersistence.setStatePersistence(selection);
 
                     int licenseErrors = 0;
-                    SingleInstanceServers.startAllServers();
+                    BackupTests.startServers();
                     try
                     {
                         SingleInstanceServers.commands.LicenseError.addHandler((s, e) => Interlocked.Increment(ref licenseErrors));

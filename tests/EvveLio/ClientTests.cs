@@ -310,12 +310,13 @@ namespace RalraRex.Tests.EvveLio
                 ManualResetEvent done = new ManualResetEvent(false);
                 object completedFor = null;
                 long received = 0;
-                restore.progressChanged += (sender, e) => received = e.BytesReceived;
+                // Mono's WebClient raises progress on pool threads, not always in order, and may
+                // raise the last after the completion.
+                restore.progressChanged += (sender, e) => { lock (done) received = Math.Max(received, e.BytesReceived); };
                 restore.downloadComplete += (sender, e) => { completedFor = e.UserState; done.Set(); };
                 Assert.True(restore.downloadResourceAsync(file.resource_id, restored, "report", decrypt: true));
                 Assert.True(done.WaitOne(30000));
                 Assert.Equal("report", completedFor);
-                // Mono's WebClient may raise the last progress after the completion.
                 SpinWait.SpinUntil(() => Interlocked.Read(ref received) == data.Length, 5000);
                 Assert.Equal(data.Length, received);
                 Assert.Equal(data, File.ReadAllBytes(restored));

@@ -87,6 +87,7 @@ namespace RalraRex.Tests.Screens
                                 f.Dispose();
                             form.Dispose();
                         });
+                    Windows.WindowTests.forgetWindows();
                 }
             }
             finally

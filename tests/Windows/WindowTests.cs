@@ -30,6 +30,7 @@ namespace RalraRex.Tests.Windows
         {
             if (form != null)
                 ui(() => form.Dispose());
+            forgetWindows();
             SingleInstanceServers.stopAllServers();
             Directory.Delete(home, true);
         }
@@ -55,14 +56,40 @@ namespace RalraRex.Tests.Windows
             return form;
         }
 
+        /// <summary>
+        /// A disposed window's panels stay on Settings' static events, where the next test's
+        /// settings would start their updates in its data folder; they go with the window.
+        /// </summary>
+        internal static void forgetWindows()
+        {
+            foreach (FieldInfo field in typeof(SharedStack.GlobalSettings.Settings).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+            {
+                Delegate handlers = (Delegate)field.GetValue(null);
+                if (handlers != null)
+                    field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(h => !(h.Target is Control)).ToArray()));
+            }
+        }
+
         private T ui<T>(Func<T> f)
         {
-            return (T)form.Invoke(f);
+            // Mono recreates the window's handle when the taskbar flag changes; a call in between
+            // waits for the new one.
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return (T)form.Invoke(f);
+                }
+                catch (InvalidOperationException) when (i < 50 && !form.IsHandleCreated && !form.IsDisposed)
+                {
+                    Thread.Sleep(100);
+                }
+            }
         }
 
         private void ui(Action a)
         {
-            form.Invoke(a);
+            ui(() => { a(); return true; });
         }
 
         private bool waitFor(Func<bool> condition)
@@ -101,7 +128,7 @@ namespace RalraRex.Tests.Windows
         [Fact]
         public void NavigationAndTheServiceBackupStateSwitchViews()
         {
-            SingleInstanceServers.startAllServers();
+            Backup.BackupTests.startServers();
             started("frompopup");
             Assert.True(waitFor(() => form.view == MainForm.VIEWS.BACKUP_HOME));
 
