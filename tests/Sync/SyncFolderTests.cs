@@ -167,6 +167,8 @@ namespace RalraRex.Tests.Sync
                 string shared = b.createFolders(new List<FolderCreateRequestItem> { new FolderCreateRequestItem("Shared", new List<SubFolder>()) }, null)[0].resource_id;
                 string x = put(b, shared, "x.txt", "ex");
                 string y = put(b, shared, "y.txt", "why");
+                string old = b.createFolders(new List<FolderCreateRequestItem> { new FolderCreateRequestItem("Old", new List<SubFolder>()) }, null)[0].resource_id;
+                put(b, old, "o.txt", "oh");
                 down.startDownQueueProcessor();
 
                 pull(true);
@@ -182,10 +184,12 @@ namespace RalraRex.Tests.Sync
                 Assert.Equal(new[] { "x2.txt", "y.txt", "z.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Shared")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(marked, File.GetLastWriteTimeUtc(yPath));
 
-                // A start after an off-time walks the tree: a delete made meanwhile follows too.
+                // A start after an off-time walks the tree: deletes made meanwhile follow too.
                 b.removeFiles(new List<FileRemoveRequestItem> { new FileRemoveRequestItem(z) }, true);
+                b.removeFolders(new List<FolderRemoveRequestItem> { new FolderRemoveRequestItem(old) }, true);
                 put(b, shared, "w.txt", "double-u");
                 pull(true);
+                Assert.False(Directory.Exists(Path.Combine(syncFolder, "Old")));
                 Assert.Equal(new[] { "w.txt", "x2.txt", "y.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Shared")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
 
                 b.removeFiles(new List<FileRemoveRequestItem> { new FileRemoveRequestItem(y) }, true);
@@ -195,6 +199,10 @@ namespace RalraRex.Tests.Sync
                 Assert.Equal(new[] { "w.txt", "x2.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Common")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal("ex", File.ReadAllText(Path.Combine(syncFolder, "Common", "x2.txt")));
                 Assert.NotEqual("", GlobalSettings.GetSetting(GlobalSettings.SettingKey.LastSyncSuccessTime).value);
+
+                b.removeFolders(new List<FolderRemoveRequestItem> { new FolderRemoveRequestItem(shared) }, true);
+                pull(false);
+                Assert.False(Directory.Exists(Path.Combine(syncFolder, "Common")));
             }
         }
 

@@ -142,13 +142,15 @@ namespace SharedStack.Sync
             {
                 // A folder delete is skipped when the journal has a servertime at or after the
                 // delete's time for that resource, so an older delete does not remove a newer
-                // local folder.
+                // local folder; a newer one is handed on, whether or not the folder is still here.
                 if (folder.current_state == ResourceStatus.deleted)
                 {
                     int foundDeletes = RalraRex.DatabaseV2.StandardQueries.executeScalarInt ( 
                         RalraRex.DatabaseV2.QF.select ( "file_journal", "servertime", "resourceId='" + RalraRex.Database.DBUtils.sqliteEscapeString(folder.resource_id ?? "") + "' AND servertime>=" + folder.microtime, "" ) 
                     , RalraRex.DatabaseV2.DB.file_cache  );
                     if (foundDeletes != 0) { continue; }
+                    changedFolders.Add(folder);
+                    continue;
                 }
 
                 if (!_fileManagement.resourceIdExists(folder.resource_id))
