@@ -42,7 +42,7 @@ namespace RalraRex.Tests.UnRegisterExtensions
             {
                 try
                 {
-                    run("BeltaFen", "uninstall-survey");
+                    run("BeltaFen", "http://www.beltafen.example");
                 }
                 finally
                 {
@@ -56,7 +56,7 @@ namespace RalraRex.Tests.UnRegisterExtensions
             Assert.Contains("RestartExplorer: explorer restarted", log);
             Assert.False(Directory.Exists(Path.Combine(install, "~updates")));
             Assert.True(File.Exists(Path.Combine(install, "UnRegisterExtensions.exe")));
-            Assert.Equal("BeltaFen/uninstall-survey", File.ReadAllText(opened).Trim());
+            Assert.Equal("http://www.beltafen.example/BeltaFen", File.ReadAllText(opened).Trim());
         }
 
         [Fact]

@@ -59,9 +59,8 @@ namespace UnRegisterExtensions
             }
             else
             {
-                // appname and website go into the website and urlEndpoint parameters in that
-                // order, so the page opened is appname + "/" + website.
-                InstallManagement.LaunchUninstallQuestionnaire(appname, website);
+                // The page opened is website + "/" + appname.
+                InstallManagement.LaunchUninstallQuestionnaire(website, appname);
             }
 
             Console.WriteLine("Clearing cache");
