@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -182,16 +183,22 @@ namespace RalraRex.Tests.EvveLio
                 page.Start();
                 Thread answer = new Thread(() =>
                 {
-                    HttpListenerContext context = page.GetContext();
-                    byte[] body = Encoding.UTF8.GetBytes("<html><body>Service unavailable</body></html>");
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext context = page.GetContext();
+                        byte[] body = Encoding.UTF8.GetBytes("<html><body>Service unavailable</body></html>");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
                 });
                 answer.Start();
 
                 GridException undecodable = Assert.Throws<GridException>(() => newClient().sendDevicePoll());
                 Assert.Equal(999, undecodable.GridError.code);
                 Assert.Contains("Service unavailable", log("SERVER_DECODE_LOG"));
+                // An account creation's request, which holds the password, stays out of the log.
+                Assert.ThrowsAny<Exception>(() => newClient().signup("Bob", "bob@example.com", "bobs secret", "Bob's PC", "ident-bob", PARTNER, "", ""));
+                Assert.DoesNotContain("bobs secret", log("SERVER_DECODE_LOG"));
                 Assert.True(answer.Join(10000));
             }
         }
@@ -260,7 +267,14 @@ namespace RalraRex.Tests.EvveLio
                 Assert.False(check.found);
                 UploadRequest mismatched = UploadRequest.fromDataCheckItem(check);
                 mismatched.Checksum = FileManager.getMD5FromByteArray(randomBytes(10, 2));
-                Assert.Throws<WebException>(() => new Uploader(mismatched).upload(null, new MemoryStream(data)));
+                Assert.Throws<ContentMD5Exception>(() => new Uploader(mismatched).upload(null, new MemoryStream(data)));
+                Assert.False(dataCheck(client, md5).found);
+
+                // Disposed while it sends (as a backup stop does), the upload ends quietly.
+                UploadRequest stopped = UploadRequest.fromDataCheckItem(check);
+                stopped.Checksum = md5;
+                Uploader stopping = new Uploader(stopped);
+                stopping.upload((sender, e) => stopping.Dispose(), new MemoryStream(data));
                 Assert.False(dataCheck(client, md5).found);
 
                 UploadRequest signed = UploadRequest.fromDataCheckItem(check);
@@ -319,6 +333,16 @@ namespace RalraRex.Tests.EvveLio
                 Assert.Equal("report", completedFor);
                 SpinWait.SpinUntil(() => Interlocked.Read(ref received) == data.Length, 5000);
                 Assert.Equal(data.Length, received);
+                Assert.Equal(data, File.ReadAllBytes(restored));
+
+                // A download that fails leaves the file restored before as it was.
+                Downloader failing = new Downloader();
+                AsyncCompletedEventArgs failed = null;
+                failing.downloadComplete += (sender, e) => { failed = e; done.Set(); };
+                done.Reset();
+                Assert.True(failing.downloadFileAsync("http://" + StorageStandIn.HOST + "/transfer/download/none", restored, null));
+                Assert.True(done.WaitOne(30000));
+                Assert.NotNull(failed.Error);
                 Assert.Equal(data, File.ReadAllBytes(restored));
 
                 string link = new FileDownloadRequest { resource_ids = new List<string> { file.resource_id } }.execute(client.accessToken, client.tokenSecret, client.userId).result.download_links.Single().link;

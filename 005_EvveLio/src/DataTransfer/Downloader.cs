@@ -216,6 +216,24 @@ namespace EvveLio.DataTransfer
                     p.Expect100Continue = false;
                     p.ConnectionLimit = 32;
 
+                    // The data goes to the temp file first; only a complete download replaces the
+                    // original, before the completion is handed on.
+                    client.DownloadFileCompleted += (sender, e) =>
+                    {
+                        try
+                        {
+                            if (e.Error != null || e.Cancelled)
+                                File.Delete(fileTempPath);
+                            else if (File.Exists(destinationPath))
+                                File.Replace(fileTempPath, destinationPath, null);
+                            else
+                                File.Move(fileTempPath, destinationPath);
+                        }
+                        catch (Exception ex)
+                        {
+                            MPCBClient.Utilities.LoggerM.logException(ex, MPCBClient.Utilities.LoggerM.LogFile.DOWNLOADER);
+                        }
+                    };
                     client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
                     client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
 
@@ -236,7 +254,7 @@ namespace EvveLio.DataTransfer
                         MPCBClient.Utilities.LoggerM.logException(e, MPCBClient.Utilities.LoggerM.LogFile.DOWNLOADER);
                     }
 
-                    client.DownloadFileAsync(new Uri(requestUri), destinationPath, userState);
+                    client.DownloadFileAsync(new Uri(requestUri), fileTempPath, userState);
                 }
             }
             catch (Exception e)

@@ -52,9 +52,11 @@ namespace EvveLio.DataTransfer
 
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate);
-                fs.Write(buffer, 0, buffer.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+                {
+                    fs.Write(buffer, 0, buffer.Length);
+                    fs.Close();
+                }
             }
             catch (Exception)
             {
@@ -239,7 +241,7 @@ namespace EvveLio.DataTransfer
                     try
                     {
                         // Check if dir is over 7 days old
-                        if ((DateTime.UtcNow - Directory.GetCreationTime(d)).TotalDays > 7)
+                        if ((DateTime.UtcNow - Directory.GetCreationTimeUtc(d)).TotalDays > 7)
                         {
                             CMDLine.rmdir(d, 600000);
                         }

@@ -69,9 +69,9 @@ namespace EvveLio.DataTransfer
                     byte[] buffer = new byte[bufferSize];
                     while ((read = _inputStream.Read(buffer, 0, bufferSize)) != 0) // end of stream.
                     {
-                        if (_uploadRequest.PauseHandle != null)
+                        if (_uploadRequest?.PauseHandle != null)
                         {
-                            _uploadRequest.PauseHandle.WaitOne(); // Pause/Resume upload.
+                            _uploadRequest?.PauseHandle.WaitOne(); // Pause/Resume upload.
                         }
 
                         if (_disposing)
@@ -129,7 +129,7 @@ namespace EvveLio.DataTransfer
                         }
                     }
                 }
-                catch { }
+                catch (Exception inner) when (!(inner is ContentMD5Exception)) { }
 
                 throw;
             }

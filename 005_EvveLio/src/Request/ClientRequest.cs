@@ -75,14 +75,14 @@ namespace EvveLio.Request
 
             HttpWebRequest webRequest = RequestFactory.getStandardRequest(url, postData.Length);
 
+            if (webRequest == null)
+                return "";
+
             // Make tests from the VSSLibre side to use different user agent, otherwise it will not passthrough any account related security
             if (string.IsNullOrEmpty(userAgentOverride) == false)
             {
                 webRequest.UserAgent = userAgentOverride;
             }
-
-            if (webRequest == null)
-                return "";
 
             string result = "";
             long ticksNeeded = 0;

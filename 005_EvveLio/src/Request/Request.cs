@@ -36,7 +36,8 @@ namespace EvveLio.Request
       {
         StringBuilder sb = new StringBuilder();
         sb.AppendLine("Unable to decode server response");
-        sb.AppendLine("request = " + logMessage);
+        if (paramObject.endPoint != "account/create") //do not log pass
+          sb.AppendLine("request = " + logMessage);
         sb.AppendLine("response = " + response.raw);
         sb.AppendLine("stack trace:");
         sb.AppendLine(response.stackTrace);

@@ -40,6 +40,8 @@ namespace RalraRex.Sync
                     _syncTimer = new System.Timers.Timer();
                     // The first tick fires after 2 s; later intervals come from SyncRetryDelay.
                     _syncTimer.Interval = 2000;
+                    // One tick at a time: the handler starts the timer again when its sync is done.
+                    _syncTimer.AutoReset = false;
                     _syncTimer.Elapsed += new System.Timers.ElapsedEventHandler(_syncTimer_Elapsed);
                     _syncTimer.Enabled = true;
                 }
@@ -62,16 +64,15 @@ namespace RalraRex.Sync
             {
                 try
                 {
-                    _syncThread.Join();
                     _syncThread.Abort();
+                    _syncThread.Join();
                 }
                 catch (Exception) { }
             }
         }
         private void _syncTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // This handler blocks until getSyncChangesDone is set, and nothing in inSync sets it,
-            // so the wait depends on other code signalling it.
+            // This handler blocks until inSync sets getSyncChangesDone at the end of its run.
             getSyncChangesDone.Reset();
             startInSync();
             getSyncChangesDone.WaitOne();
@@ -135,6 +136,7 @@ namespace RalraRex.Sync
                 catch (System.Exception)
                 { }
             }
+            getSyncChangesDone.Set();
         }
 
 	}

@@ -39,6 +39,8 @@ namespace RalraRex.Sync
 		}
 		public void Dispose()
 		{
+			if (_indexTimer != null)
+				_indexTimer.Dispose ();
 			if (_fileManagement != null)
 				_fileManagement.Dispose ();
 			if (_queueMarshall != null)
@@ -205,9 +207,8 @@ namespace RalraRex.Sync
             // FileManagement reports they need an update.
             if (_fileManagement.folderRequiresUpdate(folder) || folder == _syncPath)
             {
-				// If GetFiles fails, this one-element array still holds a null entry, so the loop
-				// below passes that null to addToUploadQueue.
-				string[] files = new string[1];
+				// If GetFiles fails, the array stays empty and no file is queued.
+				string[] files = new string[0];
 				try
 				{
 					files = System.IO.Directory.GetFiles(folder);

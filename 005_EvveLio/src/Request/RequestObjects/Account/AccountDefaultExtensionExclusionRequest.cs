@@ -22,7 +22,7 @@ namespace EvveLio.Request.RequestObjects.Account
       String[] exclusions = exclude.Split(',');
       for (int i = 0; i < exclusions.Length; i++)
       {
-        exclusions[i] = exclusions[i].TrimStart('.').Trim();
+        exclusions[i] = exclusions[i].Trim().TrimStart('.');
       }
 
       return String.Join(",", exclusions);
