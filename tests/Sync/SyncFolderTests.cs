@@ -183,6 +183,10 @@ namespace RalraRex.Tests.Sync
                 pull(true);
                 Assert.Equal(new[] { "x2.txt", "y.txt", "z.txt" }, Directory.GetFiles(Path.Combine(syncFolder, "Shared")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(marked, File.GetLastWriteTimeUtc(yPath));
+                // An edit on the server reaches a copy not changed here.
+                put(b, shared, "y.txt", "why not");
+                pull(false);
+                Assert.Equal("why not", File.ReadAllText(yPath));
 
                 // A start after an off-time walks the tree: deletes made meanwhile follow too.
                 b.removeFiles(new List<FileRemoveRequestItem> { new FileRemoveRequestItem(z) }, true);
