@@ -20,18 +20,27 @@ namespace RalraRex.Tests
 
         public readonly string dataFolder = Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"));
         private Process _server;
+        private readonly string[] _options;
 
         /// <param name="options">further options of the stand-in, e.g. "--trial-days", "30"</param>
         public StorageStandIn(params string[] options)
         {
             if (!Dns.GetHostAddresses(HOST).Contains(IPAddress.Loopback))
                 throw new InvalidOperationException("add '127.0.0.1 " + HOST + "' to /etc/hosts");
+            _options = options;
+            start();
+        }
 
+        /// <summary>
+        /// Starts the stand-in on what it holds, also again after stop.
+        /// </summary>
+        public void start()
+        {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "StorageServer.exe");
             DateTime giveUp = DateTime.UtcNow.AddMinutes(2);
             while (true)
             {
-                ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" --quiet --prefix http://127.0.0.1:80/ --data \"" + dataFolder + "\" " + String.Join(" ", options));
+                ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" --quiet --prefix http://127.0.0.1:80/ --data \"" + dataFolder + "\" " + String.Join(" ", _options));
                 info.UseShellExecute = false;
                 info.RedirectStandardOutput = true;
                 info.RedirectStandardError = true;
@@ -68,7 +77,10 @@ namespace RalraRex.Tests
             Process.Start("kill", (held ? "-STOP " : "-CONT ") + _server.Id).WaitForExit();
         }
 
-        private void stop()
+        /// <summary>
+        /// Stops the stand-in, as a server gone away; start brings it back.
+        /// </summary>
+        public void stop()
         {
             if (_server == null)
                 return;

@@ -491,7 +491,15 @@ namespace RalraRex.Tests.Screens
             // The device's folders, as the server has them; ticked: files, less files/other and files/docs/b.txt.
             TreeNode computer = null;
             waitFor(() => tree.Nodes.Count == 1 && (computer = tree.Nodes[0]) != null);
-            TreeNode top = open(computer, "tmp", Path.GetFileName(home), "files"), docs = open(top, "docs"), other = open(top, "other");
+            TreeNode top = open(computer, "tmp", Path.GetFileName(home), "files");
+            // A folder whose listing fails, the server gone, is not shown as empty: it opens again.
+            server.stop();
+            waitFor(() => { top.Expand(); return top.IsExpanded; });
+            Control loader = ui(() => named(restore, "treeLoaderPicturebox"));
+            waitFor(() => loader.Visible);
+            waitFor(() => !loader.Visible);
+            server.start();
+            TreeNode docs = open(top, "docs"), other = open(top, "other");
             ui(() => top.Checked = !top.Checked);
             ui(() => other.Checked = !other.Checked);
             ui(() => tree.SelectedNode = docs);

@@ -637,6 +637,19 @@ namespace RalraRex.Panels
 			}
 			catch (Exception)
 			{
+				// A failed listing is no empty folder: a restore stops rather than leave its
+				// subfolders out, and the tree gets its placeholder back, to be opened again.
+				if (!updateUI)
+				{
+					throw;
+				}
+				restoreFolderTreeView.Invoke((MethodInvoker)delegate
+				{
+					t.Nodes.Add(";").Tag = ";";
+					t.Collapse();
+				});
+				hideTreeLoader();
+				return;
 			}
 			if (list.Count == 0)
 			{
@@ -1130,6 +1143,8 @@ namespace RalraRex.Panels
 			}
 			catch (Exception)
 			{
+				// Also ends the queue processing, which would otherwise wait for the queue forever.
+				_abortRestore = true;
 				setView(Views.SELECTION);
 			}
 			finally
