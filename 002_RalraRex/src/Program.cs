@@ -42,9 +42,9 @@ namespace RalraRex
 
                 LoggerM.logMessage(p.Key, LoggerM.LogFile.error);
 
-                // Substring match on the full requested name. The first list entry whose key
-                // appears wins.
-                if (args.Name.Contains(p.Key))
+                // Matches the requested assembly's simple name, so System.Data.SQLite.Linq is not
+                // taken for System.Data.SQLite.
+                if (new AssemblyName(args.Name).Name == p.Key)
                 {
 
 

@@ -151,5 +151,14 @@ namespace RalraRex.Tests.Windows
             SingleInstanceServers.commands.backupState = RemoteCommands.BackupState.IDLE;
             Assert.True(waitFor(() => form.view == MainForm.VIEWS.BACKUP_HOME));
         }
+
+        [Fact]
+        public void TheLaunchersResolverTakesTheSqliteLinqAssemblyFromItsOwnFile()
+        {
+            // The file is not in the build folder; the path tried tells which entry was taken.
+            FileNotFoundException missing = Assert.ThrowsAny<FileNotFoundException>(() => AssemblyResolve.GlobalAssemblyResolve(null,
+                new ResolveEventArgs("System.Data.SQLite.Linq, Version=1.0.82.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139")));
+            Assert.EndsWith("System.Data.SQLite.Linq.dll", missing.FileName);
+        }
     }
 }
