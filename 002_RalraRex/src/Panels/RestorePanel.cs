@@ -94,7 +94,9 @@ namespace RalraRex.Panels
 
 		private long lastUpdateTick = 0L;
 
-		private long lastDeviceListUpdate = 0L;
+		// One refresh period back, so the first showing fetches the device list also on a
+		// machine up for less than five minutes.
+		private long lastDeviceListUpdate = Environment.TickCount - 300001L;
 
 		private GenericQueueZipper<RestoreQueueItem> queueZipper = null;
 
@@ -448,8 +450,9 @@ namespace RalraRex.Panels
 			try
 			{
 				// Refreshes the device list at most once every 300000 ms (five minutes), no matter
-				// how often the panel is shown.
-				if (Environment.TickCount - lastDeviceListUpdate > 300000)
+				// how often the panel is shown. The elapsed count is taken unsigned, so it holds also
+				// once the tick count has turned negative after about 25 days of uptime.
+				if ((uint)(Environment.TickCount - lastDeviceListUpdate) > 300000)
 				{
 					Thread thread = new Thread(generateDeviceList);
 					thread.Start();
