@@ -214,6 +214,8 @@ namespace RalraRex.Popups
             }
         }
 
+        // Both timers may call this at once; one at a time, so only one popup is shown.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void runLowSpaceBackupPop()
         {
             if (Settings.cachedSettings.IsLowOnBackupSpace())
@@ -246,7 +248,8 @@ namespace RalraRex.Popups
         
         public void StopTimers()
         {
-            checkTimer.Stop();
+            checkTimer.Dispose();
+            lowSpaceTimer.Dispose();
         }
     }
 }
