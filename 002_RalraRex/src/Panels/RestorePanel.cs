@@ -854,9 +854,8 @@ namespace RalraRex.Panels
 						keyValuePair = new KeyValuePair<string, List<RestoreFileListViewItem>>(folderDetail.resource_id, new List<RestoreFileListViewItem>());
 						List<FileDetail> list = new List<FileDetail>();
 						int num = 0;
-						// The file list is fetched in pages; a page of 500 or more is taken to
-						// mean more pages follow. An empty first page leaves num at 0 and ends the
-						// loop.
+						// getFileList answers with the whole folder, so the list is fetched once;
+						// an empty answer ends the loop at once.
 						do
 						{
 							List<FileDetail> list2 = client.getFileList(folderDetail.resource_id, ResourceStatus.Processing | ResourceStatus.Completed);
