@@ -759,6 +759,8 @@ namespace RalraRex
                     _remoteCommands.UpgradedFromTrial.addHandler(_remoteCommands_UpgradedFromTrial);
                     _remoteCommands.SpaceIncreased.addHandler(_remoteCommands_SpaceIncreased);
                     _remoteCommands.ApplicationUpdated.addHandler(_remoteCommands_ApplicationUpdated);
+                    // The handlers are in: a failure below must not add them all again.
+                    hooked = true;
 
                     // A trial account that has not run its first backup gets ghost files generated
                     // and a backup started as soon as the service link is up. STARTED_FIRST_BACKUP

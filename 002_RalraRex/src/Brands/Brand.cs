@@ -126,7 +126,7 @@ namespace RalraRex.Brands
             // "05%".
             this.currentTrialTrayPopupFormatString = "Backup them up with a {0:00%} discount";
             this.trialBannerButtonStyle = ButtonStyleFactory.getButtonStyle(ButtonStyleFactory.ButtonStyles.ten);
-            this.trialBannerButtonStyle = ButtonStyleFactory.getButtonStyle(ButtonStyleFactory.ButtonStyles.ten);
+            this.upgradePopupButtonStyle = ButtonStyleFactory.getButtonStyle(ButtonStyleFactory.ButtonStyles.ten);
             // Popup texts start as the default English strings. Replace the config object or its
             // fields per brand.
             this.trialLimitReachedPopupConfig = new TrialLimitReachedDialogPopupConfig();

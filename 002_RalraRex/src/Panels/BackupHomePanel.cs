@@ -127,6 +127,10 @@ namespace RalraRex.Panels
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Settings.SettingsChaged -= new EventHandler(Settings_SettingsChaged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -581,7 +581,11 @@ namespace RalraRex.Panels
 
                 DateTime lastBackupTime = Settings.cachedSettings.LastBackupTime;
 
-                DateTime.TryParse(Settings.GetSetting(Settings.SettingKey.LastBackup).value, out lastBackupTime);
+                DateTime storedLastBackupTime;
+                if (DateTime.TryParse(Settings.GetSetting(Settings.SettingKey.LastBackup).value, out storedLastBackupTime))
+                {
+                    lastBackupTime = storedLastBackupTime;
+                }
 
                 DateTime nextBackupTime = lastBackupTime;
                 switch (Settings.cachedSettings.ScheduleType.ToLower())
@@ -596,7 +600,7 @@ namespace RalraRex.Panels
                             //its been forever
                             nextBackupTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, nextBackupTime.Hour, nextBackupTime.Minute, nextBackupTime.Second);
 
-                            if (nextBackupTime.TimeOfDay == TimeSpan.Zero)
+                            if (nextBackupTime < DateTime.Now)
                             {
                                 nextBackupTime = nextBackupTime.AddDays(1);
                             }

@@ -34,11 +34,11 @@ namespace RalraRex.Panels
                 catch(Exception) {}
                 return;
             }
-            // Any count other than one above one reads singular, so 0 gives "Restored 0 file"; N0
-            // adds group separators, e.g. 1234 shows as "1,234".
+            // Only a count of one reads singular, so 0 gives "Restored 0 files"; N0 adds group
+            // separators, e.g. 1234 shows as "1,234".
             statsLabel.text = String.Format("Restored {0:N0} {1} ({2})",
                 progress.filesComplete,
-                progress.filesComplete > 1 ? "files" : "file",
+                progress.filesComplete != 1 ? "files" : "file",
                 Converters.autoConvertBytes(progress.bytesComplete)
                 );
         }

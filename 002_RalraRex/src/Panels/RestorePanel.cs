@@ -1086,9 +1086,8 @@ namespace RalraRex.Panels
 					if (Directory.Exists(folderBrowserDialog.SelectedPath))
 					{
 						// Each restore goes into a new timestamped subfolder under the chosen
-						// folder. The 12-hour "hh" format has no AM/PM marker, so two restores
-						// twelve hours apart in the same day get the same name.
-						restoreToFolder = folderBrowserDialog.SelectedPath.TrimEnd('\\') + "\\" + Brand.appName + "_Restore_" + DateTime.Now.ToString("dd_MMM_yyyy@hh.mm");
+						// folder, named to the second on the 24-hour clock.
+						restoreToFolder = folderBrowserDialog.SelectedPath.TrimEnd('\\') + "\\" + Brand.appName + "_Restore_" + DateTime.Now.ToString("dd_MMM_yyyy@HH.mm.ss");
 						if (!Directory.Exists(restoreToFolder))
 						{
 							try

@@ -88,7 +88,9 @@ namespace RalraRex.Popups
 
                 this.BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
                 {
-                    Top -= move;
+                    // Clamped again on the UI thread, as moves queued from a stale Top may
+                    // land together.
+                    Top = Math.Max(Top - move, bottomBorderPosition);
 
                     // Height follows Top, so the bottom edge stays on the working-area bottom and
                     // the window grows as it rises.
