@@ -694,7 +694,7 @@ namespace RalraRex
             try
             {
                 SharedStack.Sync.IInSyncer inSyncer = new SharedStack.Sync.InSyncer();
-                if((Environment.TickCount - lastSyncPushMessage) >= (1000 * 60 * 30)) //30 minutes
+                if(((uint)Environment.TickCount - (uint)lastSyncPushMessage) >= (1000 * 60 * 30)) //30 minutes
                 {
                     inSyncer.sync(true);
                 }
