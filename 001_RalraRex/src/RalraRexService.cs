@@ -30,6 +30,7 @@ namespace RalraRex
         protected TimeSpan m_delay;
         protected TaskScheduler _taskScheduler;
         protected BackupAsync _backup;
+        private readonly object _backupLock = new object();
         protected Indexer _indexer;
         protected PushListener _pushListener;
         private Thread _syncThread;
@@ -198,15 +199,18 @@ namespace RalraRex
 
         void _taskScheduler_ScheduledBackupDue(EventArgs e)
         {
-            if(_backup != null && _backup.isRunning())
-                return;
-
-            _backup = new BackupAsync(new SharedStack.RemoteData.Backup.RemotingBackupProgressReporter(), SingleInstanceServers.backupProgress);
-            _taskScheduler._backup = _backup;
-
-            if(_backup.runBackup(false) == RunBackupReturnCode.NO_SUBSCRIPTION)
+            lock (_backupLock)
             {
-                SingleInstanceServers.commands.signalLicenseError();
+                if(_backup != null && _backup.isRunning())
+                    return;
+
+                _backup = new BackupAsync(new SharedStack.RemoteData.Backup.RemotingBackupProgressReporter(), SingleInstanceServers.backupProgress);
+                _taskScheduler._backup = _backup;
+
+                if(_backup.runBackup(false) == RunBackupReturnCode.NO_SUBSCRIPTION)
+                {
+                    SingleInstanceServers.commands.signalLicenseError();
+                }
             }
         }
 
@@ -214,13 +218,16 @@ namespace RalraRex
         {
             try
             {
-                if (_backup != null && _backup.isRunning())
-                    return;
-                _backup = new BackupAsync(new SharedStack.RemoteData.Backup.RemotingBackupProgressReporter(), SingleInstanceServers.backupProgress);
-                _taskScheduler._backup = _backup;
-                if (_backup.runBackup(false) == RunBackupReturnCode.NO_SUBSCRIPTION)
+                lock (_backupLock)
                 {
-                    SingleInstanceServers.commands.signalLicenseError();
+                    if (_backup != null && _backup.isRunning())
+                        return;
+                    _backup = new BackupAsync(new SharedStack.RemoteData.Backup.RemotingBackupProgressReporter(), SingleInstanceServers.backupProgress);
+                    _taskScheduler._backup = _backup;
+                    if (_backup.runBackup(false) == RunBackupReturnCode.NO_SUBSCRIPTION)
+                    {
+                        SingleInstanceServers.commands.signalLicenseError();
+                    }
                 }
             }
             catch (Exception f)
