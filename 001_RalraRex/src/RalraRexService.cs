@@ -232,6 +232,7 @@ namespace RalraRex
             }
             catch (Exception f)
             {
+                Logger.logException(f, Logger.LogFile.service);
             }
         }
 
@@ -522,6 +523,7 @@ namespace RalraRex
             }
             catch (Exception f)
             {
+                Logger.logException(f, Logger.LogFile.service);
             }
         }
 
