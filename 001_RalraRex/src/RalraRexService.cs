@@ -34,6 +34,7 @@ namespace RalraRex
         protected Indexer _indexer;
         protected PushListener _pushListener;
         private Thread _syncThread;
+        private readonly object _syncLock = new object();
         private System.Timers.Timer _syncTimer;
         protected UpQueueProcessor _upQueueProcessor;
         protected DownQueueProcessor _downQueueProcessor;
@@ -684,18 +685,21 @@ namespace RalraRex
 
         private void syncAsync()
         {
-            if (_syncThread != null && _syncThread.IsAlive)
+            lock (_syncLock)
             {
-                return;
+                if (_syncThread != null && _syncThread.IsAlive)
+                {
+                    return;
+                }
+                try
+                {
+                    _syncThread = new Thread(new ThreadStart(this.sync));
+                    _syncThread.Start();
+                }
+                catch (Exception e)
+                {
+                }   
             }
-            try
-            {
-                _syncThread = new Thread(new ThreadStart(this.sync));
-                _syncThread.Start();
-            }
-            catch (Exception e)
-            {
-            }   
         }
 
         private void sync()
