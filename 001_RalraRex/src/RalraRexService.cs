@@ -196,6 +196,10 @@ namespace RalraRex
             {
                 Logger.logException(f, Logger.LogFile.service);
             }
+            finally
+            {
+                p.Dispose();
+            }
         }
 
         void _taskScheduler_ScheduledBackupDue(EventArgs e)
