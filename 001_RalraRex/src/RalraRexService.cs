@@ -394,8 +394,14 @@ namespace RalraRex
                 {
 					KVStore.SetValue(KVStore.KVKey.SYNC_STATUS,"Initializing sync folder");
                     QueueMarshall queueMarshall = new QueueMarshall(Initiator.Client_Service);
-                    queueMarshall.clearAllQueues();
-                    queueMarshall.Dispose();
+                    try
+                    {
+                        queueMarshall.clearAllQueues();
+                    }
+                    finally
+                    {
+                        queueMarshall.Dispose();
+                    }
                 
                     _upQueueProcessor = new UpQueueProcessor();
                     _downQueueProcessor = new DownQueueProcessor();
