@@ -27,6 +27,8 @@ namespace RalraRex
 
         public RemoteData.Backup.BackupAsync _backup;
         bool manualPause = false;
+        bool timersEnabled = true;
+        readonly object timersLock = new object();
 
         /// <summary>
         /// Whether the scheduler's timers are running
@@ -40,9 +42,12 @@ namespace RalraRex
             set {
                 if (_scheduleTimer == null)
                     return;
-                _scheduleTimer.Enabled = value;
-                if (_pauseResumeTimer != null) 
-                    _pauseResumeTimer.Enabled = value;
+                lock (timersLock) {
+                    timersEnabled = value;
+                    _scheduleTimer.Enabled = value;
+                    if (_pauseResumeTimer != null) 
+                        _pauseResumeTimer.Enabled = value;
+                }
             }
         }
 
@@ -68,8 +73,8 @@ namespace RalraRex
         void _pauseResumeTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) 
         {
             // The timer is stopped while the handler runs so a slow tick cannot overlap the next
-            // one; it restarts at the end, so ticks are spaced three seconds after each handler
-            // finishes.
+            // one; it restarts at the end unless the scheduler was disabled meanwhile, so ticks are
+            // spaced three seconds after each handler finishes.
             _pauseResumeTimer.Stop();
             if (_backup != null && 
                 !_backup.isPaused && 
@@ -89,7 +94,10 @@ namespace RalraRex
                     if (!manualPause) 
                         OnBackupShouldResume();
             }
-            _pauseResumeTimer.Start();
+            lock (timersLock) {
+                if (timersEnabled)
+                    _pauseResumeTimer.Start();
+            }
 
         }
 
@@ -107,13 +115,19 @@ namespace RalraRex
             // events never fire together.
             if (checkSoftwareUpdateSchedule()) {
                 OnSoftwareUpdateDue(new EventArgs());
-                _scheduleTimer.Start();
+                lock (timersLock) {
+                    if (timersEnabled)
+                        _scheduleTimer.Start();
+                }
                 return;
             }
             if (checkBackupSchedule()) {
                 OnScheduledBackupDue(new EventArgs());
             } 
-            _scheduleTimer.Start();
+            lock (timersLock) {
+                if (timersEnabled)
+                    _scheduleTimer.Start();
+            }
         }
 
         bool checkBackupSchedule() 

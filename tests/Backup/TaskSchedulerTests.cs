@@ -46,16 +46,13 @@ namespace RalraRex.Tests.Backup
         }
 
         /// <summary>
-        /// Stops the schedulers' timers; a tick under way restarts its timer, so twice.
+        /// Stops the schedulers' timers and lets a tick under way finish.
         /// </summary>
         private static void stop(IEnumerable<Scheduler> these)
         {
-            for (int i = 0; i < 2; i++)
-            {
-                foreach (Scheduler s in these)
-                    s.enabled = false;
-                Thread.Sleep(300);
-            }
+            foreach (Scheduler s in these)
+                s.enabled = false;
+            Thread.Sleep(300);
         }
 
         private static void set(SettingKey key, object value)
