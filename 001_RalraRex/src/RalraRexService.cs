@@ -836,7 +836,7 @@ namespace RalraRex
         {
             foreach (var dll in dlls)
             {
-                if (args.Name.Contains(dll.Key))
+                if (new AssemblyName(args.Name).Name == dll.Key)
                 {
                     string path = System.Reflection.Assembly.GetExecutingAssembly().Location;
                     path = System.IO.Path.GetDirectoryName(path);
