@@ -37,7 +37,7 @@ namespace Lornevex.Library.SharpRSync.Test
 
                         foreach(byte b in hash)
                         {
-                            Console.Write(((int)b) + "::");
+                            Console.Write(b + "::");
                         }
                         Console.WriteLine();
 
@@ -72,7 +72,7 @@ namespace Lornevex.Library.SharpRSync.Test
 
                         foreach (byte b in hash)
                         {
-                            Console.Write(((int)b) + "::");
+                            Console.Write(b + "::");
                         }
                         Console.WriteLine();
                         cycler++;
