@@ -237,11 +237,11 @@ namespace RalraRex
             bool backupShouldResume = (shouldResume.shouldResume || !shouldResume.pausingEnabled);
 
             // however, if user wants to only allow backups while not on battery, cancel that determination
-            bool backupWhenOnBattery = false;
-            bool.TryParse(Settings.GetSetting(Settings.SettingKey.batteryDelay).value, out backupWhenOnBattery);
+            bool pauseWhenOnBattery = false;
+            bool.TryParse(Settings.GetSetting(Settings.SettingKey.batteryDelay).value, out pauseWhenOnBattery);
             // Resuming needs both the schedule and the battery rule to agree; on battery with the
             // setting on, this stays false.
-            backupShouldResume = backupShouldResume && (!backupWhenOnBattery || !SystemInfo.isRunningOnBattery());
+            backupShouldResume = backupShouldResume && (!pauseWhenOnBattery || !SystemInfo.isRunningOnBattery());
 
             bool backupWhenAway = false;
             bool manualResume = false;
