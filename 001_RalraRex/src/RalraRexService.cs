@@ -841,7 +841,7 @@ namespace RalraRex
                     string path = System.Reflection.Assembly.GetExecutingAssembly().Location;
                     path = System.IO.Path.GetDirectoryName(path);
                     path = System.IO.Path.Combine(path, dll.Value);
-                    if ((Is64Bit && (dll.Key == "System.Data.SQLite")))
+                    if (Is64Bit && (dll.Key == "System.Data.SQLite"))
                     {
                         path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                         path = System.IO.Path.Combine(path, @"x64\System.Data.SQLite.dll");
