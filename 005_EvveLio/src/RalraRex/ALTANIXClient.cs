@@ -159,7 +159,7 @@ namespace RalraRex
 
             string serial = SystemInfo.getWin32Property("Win32_BaseBoard", "SerialNumber");
 
-            request.new_device = new NewDevice(deviceName, DeviceType.pc, deviceIdentity, SystemInfo.getFirstMacAddress(), "1.4.0.18", serial.Length < 10 ? "123456789123" : serial);
+            request.new_device = new NewDevice(deviceName, DeviceType.pc, deviceIdentity, SystemInfo.getFirstMacAddress(), EvveLio.Request.RequestConfig.APP_VERSION, serial.Length < 10 ? "123456789123" : serial);
 
             AuthResponse response = request.execute(accessToken, tokenSecret, userId).result;
 

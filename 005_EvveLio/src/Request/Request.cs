@@ -24,13 +24,13 @@ namespace EvveLio.Request
       string jsonMD5 = Hash.MD5(json, Encoding.UTF8);
       string finalHash = Hash.MD5(tokenSecret + "-" + (userId + requestTime) + ":" + jsonMD5, Encoding.UTF8);
 
-      Auth requestObject = new Auth(token, finalHash, requestTime, "1.4.0.18", RequestConfig.AppKey);
+      Auth requestObject = new Auth(token, finalHash, requestTime, RequestConfig.APP_VERSION, RequestConfig.AppKey);
       string authJson = Newtonsoft.Json.JsonConvert.SerializeObject(requestObject, Formatting.None);
       string payloadParameter = "payload=" + System.Web.HttpUtility.UrlEncode(json);
       string authParameter = "credentials=" + System.Web.HttpUtility.UrlEncode(authJson);
             
       string logMessage = requestTimeString + " - " + "(" + paramObject.endPoint + ") payload=" + json + "&credentials=" + authJson;
-      Response<TReturn> response = Response<TReturn>.fromJson(ClientRequest.doWebRequest(RequestConfig.Protocol + "://" + SERVICE_POINT + paramObject.endPoint, Encoding.UTF8.GetBytes(payloadParameter + "&" + authParameter + "&version=" + HttpUtility.UrlEncode("1.0.0")), requestTimeString, paramObject.infiniteRetryOnWebException, 3, RequestConfig.USER_AGENT));
+      Response<TReturn> response = Response<TReturn>.fromJson(ClientRequest.doWebRequest(RequestConfig.Protocol + "://" + SERVICE_POINT + paramObject.endPoint, Encoding.UTF8.GetBytes(payloadParameter + "&" + authParameter + "&version=" + HttpUtility.UrlEncode(RequestConfig.FLOW_VERSION)), requestTimeString, paramObject.infiniteRetryOnWebException, 3, RequestConfig.USER_AGENT));
       
       if (response.error.code == 999)
       {

@@ -17,7 +17,7 @@ namespace EvveLio.Request.RequestObjects
         {
             this.device_name = device_name;
             this.device_type = device_type;
-            this.app_version = "1.4.0.18";
+            this.app_version = RequestConfig.APP_VERSION;
         }
     }
 
