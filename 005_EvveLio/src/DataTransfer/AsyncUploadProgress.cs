@@ -13,7 +13,7 @@ namespace EvveLio.DataTransfer
         public object userState;
 
         public long bytesRemaining { get { return bytesTotal - bytesComplete; } }
-        public long averageBytesPerSecond { get { return (long)((double)bytesComplete / (DateTime.UtcNow - startTime).TotalSeconds); } }
+        public long averageBytesPerSecond { get { return (long)(bytesComplete / (DateTime.UtcNow - startTime).TotalSeconds); } }
 
         public AsyncUploadProgress(DateTime startTime, string filePath, string resourceId, long fileSize, object userState)
         {

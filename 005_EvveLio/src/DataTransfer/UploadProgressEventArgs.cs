@@ -21,7 +21,7 @@ namespace EvveLio.DataTransfer
                 if (total <= 0)
                     return 0.0f;
 
-                return (float)((float)transferred / (float)total);
+                return (float)transferred / total;
             }
         }
 
