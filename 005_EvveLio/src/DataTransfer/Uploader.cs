@@ -180,9 +180,9 @@ namespace EvveLio.DataTransfer
                         }
                         range = range.Remove(0, 2);
 
-                        long i = 0;
-                        long.TryParse(range, out i);
-                        return i <= 0 ? i : i + 1;
+                        long lastByte = 0;
+                        long.TryParse(range, out lastByte);
+                        return lastByte <= 0 ? lastByte : lastByte + 1;
                     }
                     catch (Exception)
                     {
