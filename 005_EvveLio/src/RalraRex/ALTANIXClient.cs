@@ -181,9 +181,7 @@ namespace RalraRex
             string strPWHash = Hash.MD5("LOGIN_SALT_PLACEHOLDER" + email + passwordHash, Encoding.UTF8);
 
             AuthLoginRequest request = new AuthLoginRequest(partnerId, email, strPWHash, "pelsarex_dotnet");
-            AuthLoginResponse response = request.execute(accessToken, tokenSecret, userId).result;
-
-            return response;
+            return request.execute(accessToken, tokenSecret, userId).result;
         }
 
         public AuthResponse getNewToken(Int64 partnerId)
