@@ -353,11 +353,11 @@ namespace RalraRex.Panels
 			{
 				try
 				{
-					MethodInvoker method2 = delegate
+					MethodInvoker method = delegate
 					{
 						setView(view);
 					};
-					Invoke(method2);
+					Invoke(method);
 				}
 				catch (Exception)
 				{
@@ -547,19 +547,19 @@ namespace RalraRex.Panels
 			// in.
 			if (string.IsNullOrEmpty(deviceToRestore.resource_root))
 			{
-				List<Device> list = new List<Device>();
+				List<Device> userDevices = new List<Device>();
 				try
 				{
-					list = client.getUserDevices();
+					userDevices = client.getUserDevices();
 				}
 				catch (Exception)
 				{
 				}
-				foreach (Device item in list)
+				foreach (Device device in userDevices)
 				{
-					if (item.device_id == deviceToRestore.device_id)
+					if (device.device_id == deviceToRestore.device_id)
 					{
-						deviceToRestore.resource_root = item.resource_root;
+						deviceToRestore.resource_root = device.resource_root;
 					}
 				}
 			}
@@ -577,12 +577,12 @@ namespace RalraRex.Panels
 			rootNode.ExpandAll();
 			try
 			{
-				MethodInvoker method2 = delegate
+				MethodInvoker showRootNode = delegate
 				{
 					restoreFolderTreeView.Nodes.Clear();
 					restoreFolderTreeView.Nodes.Add(rootNode);
 				};
-				Invoke(method2);
+				Invoke(showRootNode);
 			}
 			catch (Exception)
 			{
@@ -633,10 +633,10 @@ namespace RalraRex.Panels
 				hideTreeLoader();
 				return;
 			}
-			List<FolderDetail> list = new List<FolderDetail>();
+			List<FolderDetail> folders = new List<FolderDetail>();
 			try
 			{
-				list = client.getFolderList(resourceId, true);
+				folders = client.getFolderList(resourceId, true);
 			}
 			catch (Exception)
 			{
@@ -654,7 +654,7 @@ namespace RalraRex.Panels
 				hideTreeLoader();
 				return;
 			}
-			if (list.Count == 0)
+			if (folders.Count == 0)
 			{
 				t.Nodes.Clear();
 				hideTreeLoader();
@@ -665,31 +665,31 @@ namespace RalraRex.Panels
 			// entries still to be checked.
 			string pattern = string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidPathChars())));
 			Regex regex = new Regex(pattern, RegexOptions.CultureInvariant | RegexOptions.Compiled | RegexOptions.Singleline);
-			int num = list.Count;
-			for (int num2 = num - 1; num2 >= 0; num2--)
+			int folderCount = folders.Count;
+			for (int i = folderCount - 1; i >= 0; i--)
 			{
 				try
 				{
-					if (regex.IsMatch(list[num2].folder_name))
+					if (regex.IsMatch(folders[i].folder_name))
 					{
-						list.RemoveAt(num2);
+						folders.RemoveAt(i);
 					}
 				}
 				catch (Exception)
 				{
 				}
 			}
-			foreach (FolderDetail item in list)
+			foreach (FolderDetail folder in folders)
 			{
-				if (string.IsNullOrEmpty(item.folder_name))
+				if (string.IsNullOrEmpty(folder.folder_name))
 				{
 					continue;
 				}
-				TreeNode treeNode = new TreeNode(item.folder_name);
-				treeNode.Tag = item;
+				TreeNode treeNode = new TreeNode(folder.folder_name);
+				treeNode.Tag = folder;
 				// A colon as the second character marks a drive root such as "C:", which gets the
 				// disk icon.
-				if (!string.IsNullOrEmpty(item.folder_name) && item.folder_name.IndexOf(":") == 1)
+				if (!string.IsNullOrEmpty(folder.folder_name) && folder.folder_name.IndexOf(":") == 1)
 				{
 					treeNode.ImageKey = treeNode.SelectedImageKey = "disk_web";
 				}
@@ -817,7 +817,7 @@ namespace RalraRex.Panels
 
 		private void generateFileListThreaded(object startParams)
 		{
-			bool flag = true;
+			bool isFolderNode = true;
 			try
 			{
 				BeginInvoke((MethodInvoker)delegate
@@ -834,57 +834,57 @@ namespace RalraRex.Panels
 			}
 			if (!(startParams is TreeNode))
 			{
-				flag = false;
+				isFolderNode = false;
 			}
 			TreeNode treeNode = startParams as TreeNode;
 			if (!(treeNode.Tag is FolderDetail))
 			{
-				flag = false;
+				isFolderNode = false;
 			}
 			FolderDetail folderDetail = treeNode.Tag as FolderDetail;
-			if (flag)
+			if (isFolderNode)
 			{
 				try
 				{
 					string pattern = string.Format("[{0}]", Regex.Escape(new string(Path.GetInvalidFileNameChars())));
 					Regex regex = new Regex(pattern, RegexOptions.CultureInvariant | RegexOptions.Compiled | RegexOptions.Singleline);
-					KeyValuePair<string, List<RestoreFileListViewItem>> keyValuePair = getCachedFiles(folderDetail.resource_id);
-					if (string.IsNullOrEmpty(keyValuePair.Key))
+					KeyValuePair<string, List<RestoreFileListViewItem>> cacheEntry = getCachedFiles(folderDetail.resource_id);
+					if (string.IsNullOrEmpty(cacheEntry.Key))
 					{
-						keyValuePair = new KeyValuePair<string, List<RestoreFileListViewItem>>(folderDetail.resource_id, new List<RestoreFileListViewItem>());
-						List<FileDetail> list = new List<FileDetail>();
-						int num = 0;
+						cacheEntry = new KeyValuePair<string, List<RestoreFileListViewItem>>(folderDetail.resource_id, new List<RestoreFileListViewItem>());
+						List<FileDetail> files = new List<FileDetail>();
+						int fileCount = 0;
 						// getFileList answers with the whole folder, so the list is fetched once;
 						// an empty answer ends the loop at once.
 						do
 						{
-							List<FileDetail> list2 = client.getFileList(folderDetail.resource_id, ResourceStatus.Processing | ResourceStatus.Completed);
-							if (list2.Count <= 0)
+							List<FileDetail> folderFiles = client.getFileList(folderDetail.resource_id, ResourceStatus.Processing | ResourceStatus.Completed);
+							if (folderFiles.Count <= 0)
 							{
 								continue;
 							}
-							num = list2.Count;
-							for (int num2 = list2.Count - 1; num2 >= 0; num2--)
+							fileCount = folderFiles.Count;
+							for (int i = folderFiles.Count - 1; i >= 0; i--)
 							{
 								try
 								{
-									if (regex.IsMatch(list2[num2].filename))
+									if (regex.IsMatch(folderFiles[i].filename))
 									{
-										list2.RemoveAt(num2);
+										folderFiles.RemoveAt(i);
 									}
 								}
 								catch (Exception)
 								{
 								}
 							}
-							list.AddRange(list2);
-							foreach (FileDetail item in list2)
+							files.AddRange(folderFiles);
+							foreach (FileDetail file in folderFiles)
 							{
 								// The key drops the "Computer" root prefix so it matches the paths
 								// used by the check-state store and by generateRestoreQueue.
-								string text = treeNode.FullPath.Replace(rootNode.Text + "\\", "") + "\\" + item.filename;
-								RestoreFileListViewItem nListItem = new RestoreFileListViewItem(item, text, _statePersistence.getFileCheckState(text));
-								keyValuePair.Value.Add(nListItem);
+								string fileKey = treeNode.FullPath.Replace(rootNode.Text + "\\", "") + "\\" + file.filename;
+								RestoreFileListViewItem nListItem = new RestoreFileListViewItem(file, fileKey, _statePersistence.getFileCheckState(fileKey));
+								cacheEntry.Value.Add(nListItem);
 								try
 								{
 									fileListView.Invoke((MethodInvoker)delegate
@@ -910,12 +910,12 @@ namespace RalraRex.Panels
 						while (false); // getFileList returns the whole folder; asking again only repeats it
 						lock (fileListCacheItems)
 						{
-							fileListCacheItems.Add(keyValuePair);
+							fileListCacheItems.Add(cacheEntry);
 						}
 					}
 					else
 					{
-						foreach (RestoreFileListViewItem listItem in keyValuePair.Value)
+						foreach (RestoreFileListViewItem listItem in cacheEntry.Value)
 						{
 							try
 							{
@@ -959,11 +959,11 @@ namespace RalraRex.Panels
 
 		private KeyValuePair<string, List<RestoreFileListViewItem>> getCachedFiles(string folderId)
 		{
-			int num = 0;
+			int count = 0;
 			lock (fileListCacheItems)
 			{
-				num = fileListCacheItems.Count;
-				for (int i = 0; i < num; i++)
+				count = fileListCacheItems.Count;
+				for (int i = 0; i < count; i++)
 				{
 					if (fileListCacheItems[i].Key == folderId)
 					{
@@ -1181,10 +1181,10 @@ namespace RalraRex.Panels
 				// returns to the selection view.
 				throw new AbortException("Restore aborted by user");
 			}
-			string text = tn.FullPath.Replace(rootNode.Text + "\\", "");
+			string folderKey = tn.FullPath.Replace(rootNode.Text + "\\", "");
 			// Unchecked folders are skipped along with their whole subtree; partly checked folders
 			// are still walked so checked descendants are found.
-			if (_statePersistence.getDirCheckState(text) == RalraRex.Models.CheckState.Unchecked)
+			if (_statePersistence.getDirCheckState(folderKey) == RalraRex.Models.CheckState.Unchecked)
 			{
 				return;
 			}
@@ -1192,72 +1192,72 @@ namespace RalraRex.Panels
 			{
 				return;
 			}
-			string text2 = "";
-			int num = text.IndexOf(":");
+			string relativePath = "";
+			int colonIndex = folderKey.IndexOf(":");
 			// Keeps only the part from one character before the first colon, minus the colon, so a
 			// drive-letter path maps under the target folder. Example: "C:\Users\Docs" becomes
 			// "C\Users\Docs\", giving "<target>\C\Users\Docs\". A path with no colon, or one
 			// starting with it, is used as is.
-			text2 = ((num <= 0) ? text : (text.Substring(num - 1, text.Length - num + 1).Replace(":", "") + "\\"));
-			string text3 = restoreToFolder.TrimEnd('\\') + "\\" + text2;
+			relativePath = ((colonIndex <= 0) ? folderKey : (folderKey.Substring(colonIndex - 1, folderKey.Length - colonIndex + 1).Replace(":", "") + "\\"));
+			string targetFolder = restoreToFolder.TrimEnd('\\') + "\\" + relativePath;
 			FolderDetail folderDetail = tn.Tag as FolderDetail;
-			KeyValuePair<string, List<RestoreFileListViewItem>> keyValuePair = getCachedFiles(folderDetail.resource_id);
+			KeyValuePair<string, List<RestoreFileListViewItem>> cacheEntry = getCachedFiles(folderDetail.resource_id);
 			// Folders never opened in the file list have no cached items, so their files are
 			// fetched now, unless the folder is unchecked.
-			if (string.IsNullOrEmpty(keyValuePair.Key))
+			if (string.IsNullOrEmpty(cacheEntry.Key))
 			{
-				if (_statePersistence.getDirCheckState(text) != RalraRex.Models.CheckState.Unchecked)
+				if (_statePersistence.getDirCheckState(folderKey) != RalraRex.Models.CheckState.Unchecked)
 				{
-					List<FileDetail> list = new List<FileDetail>();
+					List<FileDetail> files = new List<FileDetail>();
 					try
 					{
-						list = client.getFileList(folderDetail.resource_id, ResourceStatus.Processing | ResourceStatus.Completed);
+						files = client.getFileList(folderDetail.resource_id, ResourceStatus.Processing | ResourceStatus.Completed);
 					}
 					catch (Exception ex)
 					{
 						Logger.logException(ex, Logger.LogFile.suspicious);
 					}
-					string empty = string.Empty;
-					foreach (FileDetail item in list)
+					string fileKey = string.Empty;
+					foreach (FileDetail file in files)
 					{
-						empty = text + "\\" + item.filename;
-						if (_statePersistence.getFileCheckState(empty))
+						fileKey = folderKey + "\\" + file.filename;
+						if (_statePersistence.getFileCheckState(fileKey))
 						{
 							string destination;
-							if (!tryGetRestorePath(text3, item.filename, out destination))
+							if (!tryGetRestorePath(targetFolder, file.filename, out destination))
 							{
 								continue;
 							}
-							queueZipper.AddQueueItem(new RestoreQueueItem(item, destination));
+							queueZipper.AddQueueItem(new RestoreQueueItem(file, destination));
 							_progress.totalFiles++;
-							_progress.totalBytes += item.size;
+							_progress.totalBytes += file.size;
 						}
 					}
 				}
 			}
 			else
 			{
-				string empty2 = string.Empty;
-				foreach (RestoreFileListViewItem item2 in keyValuePair.Value)
+				string fileKey = string.Empty;
+				foreach (RestoreFileListViewItem listItem in cacheEntry.Value)
 				{
-					empty2 = text + "\\" + item2.rFile.filename;
-					if (_statePersistence.getFileCheckState(empty2))
+					fileKey = folderKey + "\\" + listItem.rFile.filename;
+					if (_statePersistence.getFileCheckState(fileKey))
 					{
-						string destination2;
-						if (!tryGetRestorePath(text3, item2.rFile.filename, out destination2))
+						string destination;
+						if (!tryGetRestorePath(targetFolder, listItem.rFile.filename, out destination))
 						{
 							continue;
 						}
-						queueZipper.AddQueueItem(new RestoreQueueItem(item2.rFile, destination2));
+						queueZipper.AddQueueItem(new RestoreQueueItem(listItem.rFile, destination));
 						_progress.totalFiles++;
-						_progress.totalBytes += item2.rFile.size;
+						_progress.totalBytes += listItem.rFile.size;
 					}
 				}
 			}
 			updateProgressPanel(force: false);
 			// Checked and partly checked folders with unloaded children are expanded here; a ticked
 			// folder with one item unticked is partly checked, yet its unloaded folders are ticked.
-			if (_statePersistence.getDirCheckState(text) != RalraRex.Models.CheckState.Unchecked && tn.Nodes.Count == 1 && tn.Nodes[0].Text == ";")
+			if (_statePersistence.getDirCheckState(folderKey) != RalraRex.Models.CheckState.Unchecked && tn.Nodes.Count == 1 && tn.Nodes[0].Text == ";")
 			{
 				populateNode(tn, updateUI: false);
 			}
@@ -1326,18 +1326,18 @@ namespace RalraRex.Panels
 			downloadClient = new ALTANIXClient(SystemInfo.getResourceDir(), DataSet.Production, keepAlive: true);
 			downloadClient.downloadComplete += client_downloadComplete;
 			downloadClient.progressChanged += client_progressChanged;
-			int num = 0;
+			int filesHandled = 0;
 			RestoreQueueItem restoreQueueItem = null;
 			// Keeps running while the queue is still being built, even with nothing to pop, and
 			// afterwards until the processed count reaches the final total. An abort ends the loop
 			// at the next check, without waiting for the rest of the queue.
-			while (!_abortRestore && (!restoreQueueGenerated || num < _progress.totalFiles))
+			while (!_abortRestore && (!restoreQueueGenerated || filesHandled < _progress.totalFiles))
 			{
 				try
 				{
 					// Nothing new has been queued beyond what has already been handled, so it
 					// waits for the queue builder instead of popping.
-					if (_progress.totalFiles == num)
+					if (_progress.totalFiles == filesHandled)
 					{
 						Thread.Sleep(500);
 						continue;
@@ -1363,7 +1363,7 @@ namespace RalraRex.Panels
 					}
 					// The count goes up whether or not the download worked, so one failed file
 					// cannot stall the loop.
-					num++;
+					filesHandled++;
 					updateProgressPanel(force: false);
 				}
 				catch (Exception ex)
@@ -1371,7 +1371,7 @@ namespace RalraRex.Panels
 					Logger.logException(ex, Logger.LogFile.suspicious);
 					// A failed item is counted as handled so the loop condition can still be met;
 					// the sleep slows the retry rate when failures repeat.
-					num++;
+					filesHandled++;
 					updateProgressPanel(force: false);
 					Thread.Sleep(500);
 				}
