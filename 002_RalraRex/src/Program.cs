@@ -93,7 +93,7 @@ namespace RalraRex
         /// </summary>
         public static void handleThreadException(Object sender, ThreadExceptionEventArgs e)
         {
-            LoggerM.logException((Exception)e.Exception, LoggerM.LogFile.crash);
+            LoggerM.logException(e.Exception, LoggerM.LogFile.crash);
             Environment.Exit(0);
 
 

@@ -200,7 +200,7 @@ namespace RalraRex.Panels
                 case MouseButtons.Left:
                     // Only a left click opens the upgrade page; the label and panel share this
                     // handler, so clicking anywhere on the banner does the same.
-                    Website.LaunchWebsite((long)Brand.partnerId, "upgrade&reason=protect");
+                    Website.LaunchWebsite(Brand.partnerId, "upgrade&reason=protect");
                     break;
             }
         }

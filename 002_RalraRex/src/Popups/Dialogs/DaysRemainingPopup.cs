@@ -154,7 +154,7 @@ namespace RalraRex.Popups.Dialogs
 		{
 			if (e.Button == MouseButtons.Left)
 			{
-				Website.LaunchWebsite((long)Brand.partnerId, "upgrade&reason=daysremaining");
+				Website.LaunchWebsite(Brand.partnerId, "upgrade&reason=daysremaining");
 				base.Close();
 			}
 		}
