@@ -103,8 +103,8 @@ namespace RalraRex.Popups.Dialogs
 				{
 					// Blocks are found by Name, so each block's Name must stay "progress" followed
 					// by its day number.
-					FastDrawPictureBox fastDrawPictureBox = (FastDrawPictureBox)this.Controls["progress" + i];
-					fastDrawPictureBox.BackgroundImage = Resources.trialProgressBlock;
+					FastDrawPictureBox block = (FastDrawPictureBox)this.Controls["progress" + i];
+					block.BackgroundImage = Resources.trialProgressBlock;
 				}
 				catch (Exception)
 				{
@@ -124,8 +124,8 @@ namespace RalraRex.Popups.Dialogs
 			{
 				try
 				{
-					FastDrawPictureBox fastDrawPictureBox2 = (FastDrawPictureBox)this.Controls["progress" + j];
-					fastDrawPictureBox2.BackgroundImage = Resources.trialProgressBlockFill;
+					FastDrawPictureBox block = (FastDrawPictureBox)this.Controls["progress" + j];
+					block.BackgroundImage = Resources.trialProgressBlockFill;
 				}
 				catch (Exception)
 				{
