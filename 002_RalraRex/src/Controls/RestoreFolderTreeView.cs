@@ -68,8 +68,8 @@ namespace RalraRex.Controls
         {
             base.OnDrawNode(e);
             TreeNode node = e.Node;
-            Rectangle text = node.Bounds;
-            if (text.IsEmpty)
+            Rectangle textBounds = node.Bounds;
+            if (textBounds.IsEmpty)
             {
                 return;
             }
@@ -77,12 +77,12 @@ namespace RalraRex.Controls
             bool selected = (e.State & TreeNodeStates.Selected) != 0;
             using (SolidBrush back = new SolidBrush(BackColor))
             {
-                g.FillRectangle(back, 0, text.Top, Width, text.Height);
+                g.FillRectangle(back, 0, textBounds.Top, Width, textBounds.Height);
             }
             // Left of the text: the image, the tick box, then the expand box one indent further.
-            int imageLeft = text.Left - 19;
+            int imageLeft = textBounds.Left - 19;
             int boxLeft = imageLeft - 16;
-            int middle = text.Top + text.Height / 2;
+            int middle = textBounds.Top + textBounds.Height / 2;
             string imageKey = string.IsNullOrEmpty(node.ImageKey) ? ImageKey : node.ImageKey;
             if (ImageList != null && ImageList.Images.ContainsKey(imageKey))
             {
@@ -107,9 +107,9 @@ namespace RalraRex.Controls
             }
             if (selected)
             {
-                g.FillRectangle(SystemBrushes.Highlight, text);
+                g.FillRectangle(SystemBrushes.Highlight, textBounds);
             }
-            TextRenderer.DrawText(g, node.Text, Font, text, selected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+            TextRenderer.DrawText(g, node.Text, Font, textBounds, selected ? SystemColors.HighlightText : ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
         }
 
         protected override void WndProc(ref Message m)
