@@ -51,8 +51,7 @@ namespace RalraRex.Ghost
             }
 
             // Removes the trailing "||" left after the last entry.
-            string tmp = fileContents.TrimEnd('|');
-            fileContents = tmp.TrimEnd('|');
+            fileContents = fileContents.TrimEnd('|');
 
             try
             {
