@@ -223,17 +223,7 @@ namespace RalraRex
         {
             try
             {
-                lock (_backupLock)
-                {
-                    if (_backup != null && _backup.isRunning())
-                        return;
-                    _backup = new BackupAsync(new SharedStack.RemoteData.Backup.RemotingBackupProgressReporter(), SingleInstanceServers.backupProgress);
-                    _taskScheduler._backup = _backup;
-                    if (_backup.runBackup(false) == RunBackupReturnCode.NO_SUBSCRIPTION)
-                    {
-                        SingleInstanceServers.commands.signalLicenseError();
-                    }
-                }
+                _taskScheduler_ScheduledBackupDue(e);
             }
             catch (Exception f)
             {
